@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Garage car picker. Browses cars on a rotating stand, shows stats, buys the shown car or opens

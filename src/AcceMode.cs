@@ -1,0 +1,5 @@
+public enum AcceMode
+{
+	MANUEL,
+	AUTO
+}

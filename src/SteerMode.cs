@@ -1,0 +1,7 @@
+public enum SteerMode
+{
+	TILT,
+	TOUCH,
+	SWIPE,
+	NORMAL
+}
