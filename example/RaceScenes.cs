@@ -234,6 +234,8 @@ static partial class Scenes
         hud.highSpeedIcon = GuiTexture("highSpeedIcon", 0.5f, 0.5f, 128, 64);
         hud.whiteBg = GuiTexture("whiteBg", 0.5f, 0.5f, 800, 480);
         hud.mirrorBg = GuiTexture("mirrorBg", 0.5f, 0.9f, 200, 80);
+        foreach (GUITexture icon in new[] { hud.wrongWayIcon, hud.highSpeedIcon, hud.whiteBg, hud.mirrorBg })
+            icon.transform.parent = h;
         hud.steeringModeTiltManuel = Obj("steeringModeTiltManuel", h);
         hud.steeringModeTiltAuto = Obj("steeringModeTiltAuto", h);
         hud.steeringModeTouchManuel = Obj("steeringModeTouchManuel", h);
