@@ -13,6 +13,7 @@ public class GameOverMenu : BaseMenuControl
     public Texture titleTexture;
 
     bool isCleared;
+    bool isResultCounted;
     int earnedOverTake, earnedHighSpeedDistance, earnedDistance, earnedWrongWay, earnedDefeated;
 
     public EasyFontTextMesh closeOverTakeTitleText;
@@ -95,10 +96,14 @@ public class GameOverMenu : BaseMenuControl
 
         // Order matters here. Credit and achievements are worked out before saveScore, because
         // saveScore ends with GameData.SaveGameData(), and that save then includes the credit just
-        // added.
-        calculateEarnedCredit();
-        proccessAhcievements();
-        saveScore();
+        // added. They are counted once a race: returning from Settings enables this menu again.
+        if (!isResultCounted)
+        {
+            isResultCounted = true;
+            calculateEarnedCredit();
+            proccessAhcievements();
+            saveScore();
+        }
 
         int admobIndex = 5;
         if (GameData.PlayCount >= 25)

@@ -422,8 +422,9 @@ public class SelectCar : BaseMenuControl
             GameData.UsedCredit += playerCarDef.price;
 
             playerCarDef.isBuyed = true;
-            // The ownership flag is saved on the car definition, separately from the credit total.
+            // The ownership flag is saved on the car definition, the credit spent with GameData.
             playerCarDef.save();
+            GameData.SaveGameData();
             GameData.trackEvent("car", "buy", playerCarDef.carIndex + ". Runner", 1L);
         }
         else
