@@ -126,6 +126,8 @@ static partial class Scenes
         Transform shadow;
         Transform[] wheels;
         control.carBody = CarBody(car, out shadow, out wheels);
+        // The police livery: the screen lists the car while it is in the scene.
+        control.carBody.renderer.sharedMaterial = new Material { name = name, mainTexture = Tex(name) };
         control.shadow = shadow;
         control.backLights = Obj("backLights", car.transform);
         control.frWheel = wheels[0];

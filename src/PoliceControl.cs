@@ -280,20 +280,6 @@ public class PoliceControl : MonoBehaviour {
     	
     	if (GameStates.CURRENT_GAME_STATE == GameStates.INGAME){
 			currentVelocityMagnitude = rigidbody.velocity.magnitude;
-			
-			if (InGameStatics.maxSpeed < currentSpeed){
-				InGameStatics.maxSpeed = currentSpeed;
-			}
-			
-			InGameStatics.distance += currentSpeed*Time.deltaTime / 1000;
-			
-			if (currentSpeed >= 150 ){
-				InGameStatics.distanceInHighSpeed += currentSpeed*Time.deltaTime / 1000;
-			}
-			
-			if (GameData.CurrentGameMode == GameMode.WRONG_WAY && currentSpeed >= 150 ){
-				InGameStatics.distanceInWrongDir += currentSpeed*Time.deltaTime / 1000;
-			}
 		}
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for Unity 4's physics: box colliders (solid or trigger), rigidbodies, wheel colliders,
 // raycasts with layer masks, layers that ignore each other, and the collision and trigger messages.
 // A body on wheels is pushed along its forward by motor torque and held back by brake torque and
-// keeps only its forward speed; there is no gravity. Boxes are tested as boxes turned about y.
+// keeps only its forward speed; there is no gravity, but the wheels keep a body on the ground below
+// it. Boxes are tested as boxes turned about y.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -212,6 +213,12 @@ namespace UnityEngine
             speed = Math.Abs(speed) <= slow ? 0 : speed - Math.Sign(speed) * slow;
             body.velocity = forward * speed;
             foreach (WheelCollider w in wheels) w.rpm = speed / (2 * Mathf.PI * w.radius) * 60;
+            // With no gravity, the wheels keep the body on the ground below it: a body lifted off
+            // the road (a script nudges it up after scraping a barrier) settles back at once.
+            Vector3 at = body.transform.position;
+            RaycastHit ground;
+            if (Cast(at + Vector3.up * 0.5f, Vector3.down, out ground, 5f, DefaultRaycastLayers, body) && ground.point.y < at.y)
+                body.transform.position = new Vector3(at.x, ground.point.y, at.z);
         }
 
         static WheelCollider[] WheelsOf(Rigidbody body)

@@ -23,7 +23,7 @@ public sealed class Game : IDisposable
         var output = process.StandardOutput.ReadToEndAsync();
         foreach (string c in commands) process.StandardInput.WriteLine(c);
         process.StandardInput.Close();
-        process.WaitForExit();
+        if (!process.WaitForExit(120000)) process.Kill();
         return output.Result;
     }
 
