@@ -63,6 +63,31 @@ static partial class Scenes
         return body.transform;
     }
 
+    /// <summary>The body, wheels and effects that the player's and the police car's scripts name alike.</summary>
+    static void CarParts(dynamic control, GameObject car)
+    {
+        Transform shadow;
+        Transform[] wheels;
+        control.carBody = CarBody(car, out shadow, out wheels);
+        control.shadow = shadow;
+        control.frWheel = wheels[0];
+        control.flWeel = wheels[1];
+        control.rrWheel = wheels[2];
+        control.rlWheel = wheels[3];
+        control.frWheelCollider = Wheel("frWheelCollider", car.transform, 0.8f, 1.3f);
+        control.flWheelCollider = Wheel("flWheelCollider", car.transform, -0.8f, 1.3f);
+        control.rrWheelCollider = Wheel("rrWheelCollider", car.transform, 0.8f, -1.3f);
+        control.rlWheelCollider = Wheel("rlWheelCollider", car.transform, -0.8f, -1.3f);
+        control.LF_smoke = Particles("LF_smoke", car.transform);
+        control.RF_smoke = Particles("RF_smoke", car.transform);
+        control.RL_smoke = Particles("RL_smoke", car.transform);
+        control.RR_smoke = Particles("RR_smoke", car.transform);
+        control.FL_water = Particles("FL_water", car.transform);
+        control.FR_water = Particles("FR_water", car.transform);
+        control.RL_water = Particles("RL_water", car.transform);
+        control.RR_water = Particles("RR_water", car.transform);
+    }
+
     static GameObject PlayerCar(int i, GameObject popup, GameObject spark, GameObject explosion, GameObject smallExplosion)
     {
         var car = Obj("playerCar" + (i + 1));
@@ -77,18 +102,7 @@ static partial class Scenes
         control.sparkEffectPrefab = spark;
         control.carExplosionEffectPrefab = explosion;
         control.smallExplosionEffectPrefab = smallExplosion;
-        Transform shadow;
-        Transform[] wheels;
-        control.carBody = CarBody(car, out shadow, out wheels);
-        control.shadow = shadow;
-        control.frWheel = wheels[0];
-        control.flWeel = wheels[1];
-        control.rrWheel = wheels[2];
-        control.rlWheel = wheels[3];
-        control.frWheelCollider = Wheel("frWheelCollider", car.transform, 0.8f, 1.3f);
-        control.flWheelCollider = Wheel("flWheelCollider", car.transform, -0.8f, 1.3f);
-        control.rrWheelCollider = Wheel("rrWheelCollider", car.transform, 0.8f, -1.3f);
-        control.rlWheelCollider = Wheel("rlWheelCollider", car.transform, -0.8f, -1.3f);
+        CarParts(control, car);
         control.bodyColorMat = new Material { name = "body" };
         control.wheelMat = new Material { name = "wheels" };
         control.stopLightMat = new Material { name = "stopLights" };
@@ -97,14 +111,6 @@ static partial class Scenes
         control.nitro = Obj("nitro", car.transform);
         control.leftStopLight = Obj("leftStopLight", car.transform).AddComponent<Light>();
         control.rightStopLight = Obj("rightStopLight", car.transform).AddComponent<Light>();
-        control.LF_smoke = Particles("LF_smoke", car.transform);
-        control.RF_smoke = Particles("RF_smoke", car.transform);
-        control.RL_smoke = Particles("RL_smoke", car.transform);
-        control.RR_smoke = Particles("RR_smoke", car.transform);
-        control.FL_water = Particles("FL_water", car.transform);
-        control.FR_water = Particles("FR_water", car.transform);
-        control.RL_water = Particles("RL_water", car.transform);
-        control.RR_water = Particles("RR_water", car.transform);
         control.crashClip = Clip("crash");
         control.motorClip = Clip("motor");
         control.brakeClip = Clip("brake");
@@ -123,31 +129,12 @@ static partial class Scenes
         car.AddComponent<Rigidbody>().mass = 20;
         Box(car, new Vector3(0, 1, 0), new Vector3(2, 1.4f, 4.4f));
         var control = car.AddComponent<PoliceControl>();
-        Transform shadow;
-        Transform[] wheels;
-        control.carBody = CarBody(car, out shadow, out wheels);
+        CarParts(control, car);
         // The police livery: the screen lists the car while it is in the scene.
         control.carBody.renderer.sharedMaterial = new Material { name = name, mainTexture = Tex(name) };
-        control.shadow = shadow;
         control.backLights = Obj("backLights", car.transform);
-        control.frWheel = wheels[0];
-        control.flWeel = wheels[1];
-        control.rrWheel = wheels[2];
-        control.rlWheel = wheels[3];
-        control.frWheelCollider = Wheel("frWheelCollider", car.transform, 0.8f, 1.3f);
-        control.flWheelCollider = Wheel("flWheelCollider", car.transform, -0.8f, 1.3f);
-        control.rrWheelCollider = Wheel("rrWheelCollider", car.transform, 0.8f, -1.3f);
-        control.rlWheelCollider = Wheel("rlWheelCollider", car.transform, -0.8f, -1.3f);
         control.carExplosionEffectPrefab = explosion;
         control.smallExplosionEffectPrefab = smallExplosion;
-        control.LF_smoke = Particles("LF_smoke", car.transform);
-        control.RF_smoke = Particles("RF_smoke", car.transform);
-        control.RL_smoke = Particles("RL_smoke", car.transform);
-        control.RR_smoke = Particles("RR_smoke", car.transform);
-        control.FL_water = Particles("FL_water", car.transform);
-        control.FR_water = Particles("FR_water", car.transform);
-        control.RL_water = Particles("RL_water", car.transform);
-        control.RR_water = Particles("RR_water", car.transform);
         control.routeObj = Obj("route", car.transform, 0, 0, 2.6f).transform;
         control.crashClip = Clip("crash");
         control.smallCrashClip = Clip("smallCrash");

@@ -70,9 +70,8 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level;
+        public static int level;
         public static void SetQualityLevel(int index) { level = index; }
-        public static int GetQualityLevel() { return level; }
     }
 
     public static class RenderSettings
@@ -130,7 +129,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-        public static bool HasKey(string key) { return Get(key) != null; }
 
         public static void Save()
         {

@@ -35,7 +35,6 @@ namespace UnityEngine
             int first = objects.Count;
             try { scenes[name](); }
             finally { building = false; }
-            Application.loadedLevelName = name;
             foreach (GameObject go in objects.Skip(first).ToList())
                 if (go.transform.parent == null && !go.isPrefab) Activate(go);
         }
@@ -309,9 +308,6 @@ namespace UnityEngine
             pendingScene = name;
             pendingAdditive = additive;
         }
-
-        /// <summary>Sends OnApplicationPause to every script, as the phone does on leaving or resuming.</summary>
-        public static void ApplicationPause(bool paused) { Each("OnApplicationPause", b => { Send(b, "OnApplicationPause", paused); return false; }); }
     }
 
     public static class Time
@@ -332,7 +328,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
-        public static string loadedLevelName { get; internal set; }
         public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
         public static void LoadLevelAdditive(string name) { Engine.RequestLoad(name, true); }
     }
@@ -372,8 +367,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !lastKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && lastKeys.Contains(key); }
-        public static bool GetMouseButton(int button) { return button == 0 && mouse; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouse && !lastMouse; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !mouse && lastMouse; }
 

@@ -52,9 +52,7 @@ namespace UnityEngine
         public void SetTexture(string property, Texture texture) { textures[property] = texture; }
         public Texture GetTexture(string property) { Texture t; return textures.TryGetValue(property, out t) ? t : null; }
         public void SetColor(string property, Color value) { colors[property] = value; }
-        public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
         public void SetFloat(string property, float value) { floats[property] = value; }
-        public float GetFloat(string property) { float f; return floats.TryGetValue(property, out f) ? f : 0; }
     }
 
     /// <summary>One control that a frame's OnGUI drew, in screen pixels counted from the top.</summary>

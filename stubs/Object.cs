@@ -87,18 +87,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
-        public T[] GetComponents<T>() where T : class { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-        public T GetComponentInChildren<T>() where T : class
-        {
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in transform.children)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return null;
-        }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
@@ -124,7 +112,6 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
 
         public Renderer renderer { get { return gameObject.renderer; } }
         public Collider collider { get { return gameObject.collider; } }
@@ -179,8 +166,6 @@ namespace UnityEngine
                 rotation = rot;
             }
         }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
@@ -216,7 +201,6 @@ namespace UnityEngine
             return new Vector3(v.x / localScl.x, v.y / localScl.y, v.z / localScl.z);
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Rotate(float x, float y, float z) { Rotate(x, y, z, Space.Self); }
         public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z, Space.Self); }
@@ -233,6 +217,5 @@ namespace UnityEngine
             position += relativeTo == Space.Self ? rotation * v : v;
         }
         public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position, Vector3.up); }
-        public Transform Find(string childName) { return children.FirstOrDefault(c => c.name == childName); }
     }
 }

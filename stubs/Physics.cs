@@ -63,7 +63,6 @@ namespace UnityEngine
     {
         public float mass = 1f;
         public Vector3 velocity, angularVelocity, centerOfMass;
-        public bool isKinematic;
     }
 
     public struct ContactPoint
@@ -77,7 +76,6 @@ namespace UnityEngine
         public Transform transform;
         public GameObject gameObject;
         public ContactPoint[] contacts;
-        public Vector3 relativeVelocity;
     }
 
     public struct RaycastHit
@@ -242,7 +240,7 @@ namespace UnityEngine
             foreach (Rigidbody body in Engine.Active<Rigidbody>().ToList())
             {
                 Drive(body, dt);
-                if (!body.isKinematic) body.transform.position += body.velocity * dt;
+                body.transform.position += body.velocity * dt;
             }
             List<BoxCollider> boxes = Boxes().ToList();
             var now = new HashSet<Tuple<Collider, Collider>>();
@@ -265,8 +263,8 @@ namespace UnityEngine
                     else
                     {
                         Vector3 point = (a.WorldCenter + b.WorldCenter) / 2;
-                        Notify(a, b, "OnCollisionEnter", MakeCollision(b, rb, ra, point, normal));
-                        Notify(b, a, "OnCollisionEnter", MakeCollision(a, ra, rb, point, -normal));
+                        Notify(a, b, "OnCollisionEnter", MakeCollision(b, rb, point, normal));
+                        Notify(b, a, "OnCollisionEnter", MakeCollision(a, ra, point, -normal));
                     }
                 }
             foreach (Tuple<Collider, Collider> old in contacts)
@@ -280,20 +278,19 @@ namespace UnityEngine
                 else
                 {
                     Vector3 p = old.Item1.transform.position;
-                    Notify(old.Item1, old.Item2, "OnCollisionExit", MakeCollision(old.Item2, old.Item2.attachedRigidbody, old.Item1.attachedRigidbody, p, Vector3.zero));
-                    Notify(old.Item2, old.Item1, "OnCollisionExit", MakeCollision(old.Item1, old.Item1.attachedRigidbody, old.Item2.attachedRigidbody, p, Vector3.zero));
+                    Notify(old.Item1, old.Item2, "OnCollisionExit", MakeCollision(old.Item2, old.Item2.attachedRigidbody, p, Vector3.zero));
+                    Notify(old.Item2, old.Item1, "OnCollisionExit", MakeCollision(old.Item1, old.Item1.attachedRigidbody, p, Vector3.zero));
                 }
             }
             contacts = now;
         }
 
-        static Collision MakeCollision(Collider other, Rigidbody otherBody, Rigidbody ownBody, Vector3 point, Vector3 normal)
+        static Collision MakeCollision(Collider other, Rigidbody otherBody, Vector3 point, Vector3 normal)
         {
             Transform t = otherBody != null ? otherBody.transform : other.transform;
-            Vector3 rel = (otherBody != null ? otherBody.velocity : Vector3.zero) - (ownBody != null ? ownBody.velocity : Vector3.zero);
             return new Collision
             {
-                collider = other, transform = t, gameObject = t.gameObject, relativeVelocity = rel,
+                collider = other, transform = t, gameObject = t.gameObject,
                 contacts = new[] { new ContactPoint { point = point, normal = normal } }
             };
         }
@@ -310,9 +307,8 @@ namespace UnityEngine
         static void Respond(Rigidbody ra, Rigidbody rb, Vector3 normal, float depth)
         {
             float va = ra != null ? Vector3.Dot(ra.velocity, normal) : 0, vb = rb != null ? Vector3.Dot(rb.velocity, normal) : 0;
-            float ma = ra != null && !ra.isKinematic ? ra.mass : float.PositiveInfinity;
-            float mb = rb != null && !rb.isKinematic ? rb.mass : float.PositiveInfinity;
-            if (float.IsInfinity(ma) && float.IsInfinity(mb)) return;
+            float ma = ra != null ? ra.mass : float.PositiveInfinity;
+            float mb = rb != null ? rb.mass : float.PositiveInfinity;
             float common = float.IsInfinity(ma) ? va : float.IsInfinity(mb) ? vb : (ma * va + mb * vb) / (ma + mb);
             float wa = float.IsInfinity(ma) ? 0 : (float.IsInfinity(mb) ? 1 : mb / (ma + mb));
             if (va < vb)
