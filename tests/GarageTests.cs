@@ -83,17 +83,17 @@ public class GarageTests
     public void BuyingACarSpendsTheCreditUpToAllOfItElseSaysNotEnoughCredit()
     {
         using var game = NewGame("EarnedCredit\t5000\n");
-        string[] s = Screens(game.Run(Then(ToCarSelect, "screen", "click rightArrowBtn", "frames 2", "click 5000", "frames 2", "screen",
-            "click rightArrowBtn", "frames 2", "click 10000", "frames 2", "screen", "click Continue", "frames 2", "screen")));
+        string[] s = Screens(game.Run(Then(ToCarSelect, "screen", "click rightArrowBtn", "frames 2", "click 5000", "frames 2", "screen")));
         Assert.Contains("Button \"Wheels\"", s[0]); // car 0 is owned from the start
         Assert.DoesNotContain("[buyButton]", s[0]);
         Assert.Contains("Button \"Wheels\"", s[1]);
         Assert.Contains("Label \"0\" [label]", s[1]);
         Assert.Equal("1", game.Saved("isBuyed_1"));
-        Assert.Equal("5000", game.Saved("UsedCredit"));
-        Assert.Contains("Label \"Not Enough Credit!\"", s[2]);
-        Assert.DoesNotContain("Not Enough Credit!", s[3]);
-        Assert.Contains("Button \"10000\" [buyButton]", s[3]);
+        Assert.Equal("5000", game.Saved("UsedCredit")); // saved with the purchase, before the program ends
+        s = Screens(game.Run(Then(ToCarSelect, "click rightArrowBtn", "frames 2", "click 10000", "frames 2", "screen", "click Continue", "frames 2", "screen")));
+        Assert.Contains("Label \"Not Enough Credit!\"", s[0]);
+        Assert.DoesNotContain("Not Enough Credit!", s[1]);
+        Assert.Contains("Button \"10000\" [buyButton]", s[1]);
         Assert.Null(game.Saved("isBuyed_2"));
     }
 
