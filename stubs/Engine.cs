@@ -124,19 +124,26 @@ namespace UnityEngine
                     if (child.gameObject.activeSelf) Activate(child.gameObject);
         }
 
+        /// <summary>Sends OnDisable to a component that was told it is enabled.</summary>
+        static void Disable(Component c)
+        {
+            if (!c.enabledNotified) return;
+            c.enabledNotified = false;
+            Send(c, "OnDisable");
+        }
+
         internal static void Deactivate(GameObject go)
         {
             if (!go.activeInHierarchy) return;
             foreach (Transform child in go.transform.children.ToList()) Deactivate(child.gameObject);
-            foreach (Component c in go.components.ToList())
-                if (c.enabledNotified) { c.enabledNotified = false; Send(c, "OnDisable"); }
+            foreach (Component c in go.components.ToList()) Disable(c);
         }
 
         internal static void EnabledChanged(Behaviour b)
         {
             if (b.gameObject == null || !InScene(b.gameObject) || !b.gameObject.activeInHierarchy) return;
             if (b.enabled) Activate(b.gameObject, b);
-            else if (b.enabledNotified) { b.enabledNotified = false; Send(b, "OnDisable"); }
+            else Disable(b);
         }
 
         // ---- instantiate and destroy
@@ -218,15 +225,14 @@ namespace UnityEngine
             if (!obj) return;
             if (obj is Component c)
             {
-                if (c.enabledNotified) { c.enabledNotified = false; Send(c, "OnDisable"); }
+                Disable(c);
                 if (c.awoken) Send(c, "OnDestroy");
                 c.destroyed = true;
                 return;
             }
             GameObject go = (GameObject)obj;
             foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-            foreach (Component comp in go.components.ToList())
-                if (comp.enabledNotified) { comp.enabledNotified = false; Send(comp, "OnDisable"); }
+            foreach (Component comp in go.components.ToList()) Disable(comp);
             foreach (Component comp in go.components.ToList())
             {
                 if (comp.awoken) Send(comp, "OnDestroy");

@@ -26,17 +26,10 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
 
+        /// <summary>The scripts instantiate prefab GameObjects only.</summary>
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject go = original as GameObject;
-            if (go == null) go = ((Component)original).gameObject;
-            GameObject clone = Engine.Clone(go, position, rotation);
-            return original is GameObject ? clone : (Object)clone.GetComponent(original.GetType());
-        }
-        public static Object Instantiate(Object original)
-        {
-            GameObject go = original as GameObject ?? ((Component)original).gameObject;
-            return Instantiate(original, go.transform.position, go.transform.rotation);
+            return Engine.Clone((GameObject)original, position, rotation);
         }
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
