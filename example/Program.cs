@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -51,6 +52,11 @@ static class Program
         foreach (ParticleSystem p in Engine.Active<ParticleSystem>())
             if (p.enableEmission && p.name == "rain") drawn.Add("particles " + p.name);
         if (RenderSettings.skybox != null) drawn.Add("skybox " + RenderSettings.skybox.name);
+        GameObject stand = GameObject.FindGameObjectWithTag("carStand");
+        if (stand != null) drawn.Add(string.Format(CultureInfo.InvariantCulture, "stand {0:0.0} {1:0.0} {2:0.0}",
+            stand.transform.localEulerAngles.x, stand.transform.localEulerAngles.y, stand.transform.localEulerAngles.z));
+        foreach (AudioSource a in Engine.Active<AudioSource>())
+            if (a.isPlaying) drawn.Add("audio " + a.name + " " + a.clip.name + " " + a.volume.ToString("0.00", CultureInfo.InvariantCulture));
     }
 
     static void Press(Vector2 screen, Func<Vector2?> follow)
@@ -103,6 +109,21 @@ static class Program
                     Vector2? p = ObjectPoint(arg);
                     if (p == null) { Console.WriteLine("no object " + arg); break; }
                     Press(p.Value, () => null);
+                    break;
+                }
+            case "drag":
+                {
+                    int[] a = arg.Split(' ').Select(int.Parse).ToArray();
+                    Vector2 from = new Vector2(a[0], a[1]);
+                    Press(from, () =>
+                    {
+                        for (int i = 1; i <= a[3]; i++)
+                        {
+                            Input.SetMouse(true, from + new Vector2(a[2] * i / (float)a[3], 0));
+                            Engine.RunFrame();
+                        }
+                        return from + new Vector2(a[2], 0);
+                    });
                     break;
                 }
             case "key":

@@ -98,7 +98,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Kept in one text file (a line a key: type, key, value), read at first use and written by Save.</summary>
+    /// <summary>Kept in one text file (a line a key: key, tab, value), read at first use and written by Save.</summary>
     public static class PlayerPrefs
     {
         public static string path = "playerprefs.txt";

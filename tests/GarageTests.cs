@@ -42,7 +42,8 @@ public class GarageTests
             "click MANUEL", "click ON", "frames 1", "click ON", "click METER", "click 1.00", "frames 1", "click 1.00",
             "click NORMAL", "frames 1", "screen", "click Cancel", "frames 1", "screen",
             "click NORMAL", "frames 1", "click Continue", "frames 1", "screen",
-            "click HIGH", "frames 1", "screen", "click Finish", "frames 60", "screen"));
+            "click HIGH", "frames 1", "screen", "click Finish", "frames 60", "screen",
+            "click Start", "frames 60", "click Race", "frames 60", "tap oneway", "frames 60", "tap place1", "frames 5", "screen"));
         Assert.Contains("Label \"Alert!\"", s[0]);
         Assert.Contains("Button \"Continue\"", s[0]);
         Assert.DoesNotContain("Button \"MANUEL\"", s[0]);
@@ -55,6 +56,8 @@ public class GarageTests
             Assert.Contains(shown, s[3]);
         Assert.StartsWith("state 0", s[4]);
         Assert.Contains("Button \"Start\"", s[4]);
+        Assert.StartsWith("state 7", s[5]);
+        Assert.DoesNotContain("ingamemusic", s[5]);
         foreach (var (key, value) in new[] { ("CurrentAcceMode", "1"), ("IsMusic", "0"), ("IsSound", "0"), ("metricType", "1"),
             ("MusicLevel", "0.5"), ("SoundLevel", "0.5"), ("CurrentGfxQuality", "1") })
             Assert.Equal(value, game.Saved(key));
@@ -65,7 +68,8 @@ public class GarageTests
     {
         using var game = NewGame("acceUpgrade_3\t0.075\n");
         string[] s = Screens(game.Run(Then(ToCarSelect, "click rightArrowBtn", "key D", "key D", "frames 2", "screen",
-            "key A", "click leftArrowBtn", "frames 2", "screen", "click Back", "frames 60", "screen")));
+            "key A", "click leftArrowBtn", "frames 2", "screen", "frames 12", "screen", "drag 400 150 200 10", "screen",
+            "click Back", "frames 60", "screen")));
         Assert.Contains("mesh garageCar4(Clone)/body _MainTex=car4Textures/red_car4", s[0]);
         Assert.Contains("Button \"15000\" [buyButton]", s[0]);
         // Car 3: speed 0.55 + 0.075, brake 0.42, maneuver 0.45 of a 155 wide bar.
@@ -75,8 +79,23 @@ public class GarageTests
         Assert.Contains("mesh garageCar2(Clone)/body", s[1]);
         Assert.Contains("Button \"5000\" [buyButton]", s[1]);
         Assert.Equal("1", game.Saved("CURRENT_CAR_INDEX"));
-        Assert.StartsWith("state 0", s[2]);
-        Assert.Contains("Button \"Start\"", s[2]);
+        // The stand spins by itself; a drag over the same 12 frames turns it further.
+        Assert.True(Turned(s[2], s[3]) > Turned(s[1], s[2]) + 10);
+        Assert.StartsWith("state 0", s[4]);
+        Assert.Contains("Button \"Start\"", s[4]);
+    }
+
+    /// <summary>Degrees the car stand turned between two screens, over its three angles.</summary>
+    static float Turned(string from, string to)
+    {
+        float[] a = Stand(from), b = Stand(to);
+        return Enumerable.Range(0, 3).Sum(i => System.Math.Abs((b[i] - a[i] + 540f) % 360f - 180f));
+    }
+
+    static float[] Stand(string screen)
+    {
+        return Regex.Match(screen, @"(?m)^stand (\S+) (\S+) (\S+)").Groups.Cast<Group>().Skip(1)
+            .Select(g => float.Parse(g.Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
     }
 
     [Fact]

@@ -129,6 +129,8 @@ public class RaceTests
         Assert.Equal(("Distance", "0.00 km"), (Text(s[0], "distanceTitleText"), Text(s[0], "distanceText")));
         Assert.Equal(("Score", "0"), (Text(s[0], "scoreTitleText"), Text(s[0], "scoreText")));
         Assert.True(Shows(s[0], "skybox skyboxes/Sunny1 Skybox") && !Shows(s[0], "particles rain") && !Shows(s[0], "guitexture wrongWayIcon"));
+        // MUSIC is on at first: the place's tap picks track 1, played at half the music level.
+        Assert.True(Shows(s[0], "audio Main Camera sounds/ingamemusic1 0.50"));
 
         // W drives on until the one-time tip holds the race at 0.1 km; Continue lets it go on.
         Assert.Contains("gui Button \"Continue\"", s[1]);
