@@ -53,8 +53,8 @@ static class Program
             if (p.enableEmission && p.name == "rain") drawn.Add("particles " + p.name);
         if (RenderSettings.skybox != null) drawn.Add("skybox " + RenderSettings.skybox.name);
         GameObject stand = GameObject.FindGameObjectWithTag("carStand");
-        if (stand != null) drawn.Add(string.Format(CultureInfo.InvariantCulture, "stand {0:0.0} {1:0.0} {2:0.0}",
-            stand.transform.localEulerAngles.x, stand.transform.localEulerAngles.y, stand.transform.localEulerAngles.z));
+        Vector3? angles = stand?.transform.localEulerAngles;
+        if (angles != null) drawn.Add(string.Format(CultureInfo.InvariantCulture, "stand {0:0.0} {1:0.0} {2:0.0}", angles.Value.x, angles.Value.y, angles.Value.z));
         foreach (AudioSource a in Engine.Active<AudioSource>())
             if (a.isPlaying) drawn.Add("audio " + a.name + " " + a.clip.name + " " + a.volume.ToString("0.00", CultureInfo.InvariantCulture));
     }

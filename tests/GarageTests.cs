@@ -38,12 +38,11 @@ public class GarageTests
     {
         using var game = new Game();
         // "click ON" and "click 1.00" take the last such control: sound's first, then music's.
-        string[] s = Screens(game.Run("frames 60", "click Settings", "frames 60",
+        string[] s = Screens(game.Run(Then(new[] { "frames 60", "click Settings", "frames 60",
             "click MANUEL", "click ON", "frames 1", "click ON", "click METER", "click 1.00", "frames 1", "click 1.00",
             "click NORMAL", "frames 1", "screen", "click Cancel", "frames 1", "screen",
             "click NORMAL", "frames 1", "click Continue", "frames 1", "screen",
-            "click HIGH", "frames 1", "screen", "click Finish", "frames 60", "screen",
-            "click Start", "frames 60", "click Race", "frames 60", "tap oneway", "frames 60", "tap place1", "frames 5", "screen"));
+            "click HIGH", "frames 1", "screen", "click Finish", "frames 60", "screen" }.Concat(RaceTests.To("oneway", "place1")).ToArray(), "screen")));
         Assert.Contains("Label \"Alert!\"", s[0]);
         Assert.Contains("Button \"Continue\"", s[0]);
         Assert.DoesNotContain("Button \"MANUEL\"", s[0]);

@@ -14,7 +14,7 @@ public class RaceTests
     // ---- the way there
 
     /// <summary>Title, car select, game mode and place, as a user taps through them.</summary>
-    static string[] To(string mode, string place)
+    internal static string[] To(string mode, string place)
     {
         return new[] { "frames 60", "click Start", "frames 60", "click Race", "frames 60", "tap " + mode, "frames 60", "tap " + place, "frames 5" };
     }
