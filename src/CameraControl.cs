@@ -203,7 +203,7 @@ public class CameraControl : MonoBehaviour
 					else
 					{
 						// The timer keeps counting even if speed drops below 150 and is reset only
-						// when the police car is destroyed here.
+						// when the police car is destroyed.
 						policeAliveTimeCount += Time.deltaTime;
 						if(policeAliveTimeCount > 0.6f)
 						{
@@ -254,6 +254,8 @@ public class CameraControl : MonoBehaviour
 			{
 				DestroyObject(_obj);
 			}
+			startPoliceAlive = false;
+			policeAliveTimeCount = 0;
 		}
 		
 		if(GameStates.CURRENT_GAME_STATE == (int)GameOverState.GAMEOVER)

@@ -114,7 +114,7 @@ public class GameData : MonoBehaviour {
 		Score3 = PlayerPrefs.GetInt("Score3", 0);
 		Score4 = PlayerPrefs.GetInt("Score4", 0);
 		
-		CurrentSteerMode = SteerMode.TOUCH;
+		CurrentSteerMode = (SteerMode)PlayerPrefs.GetInt("CurrentSteerMode", 1);
 		
 		CurrentAcceMode = (PlayerPrefs.GetInt("CurrentAcceMode", 0) == 0) ? AcceMode.MANUEL : AcceMode.AUTO;
 		CurrentGfxQuality = (PlayerPrefs.GetInt("CurrentGfxQuality", 1) == 0) ? GfxQuality.HIGH : GfxQuality.LOW;

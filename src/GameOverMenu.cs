@@ -275,7 +275,7 @@ public class GameOverMenu : BaseMenuControl
                     if (earn1ScaleOffset <= 1.05f) {
                         earn1ScaleOffset = 1.0f;
                         earnState = 1;
-                        if (earnedOverTake > 0)
+                        if (earnedHighSpeedDistance > 0)
                         {
                             // The total row pulses to scale 2 only when this row actually added
                             // coins. A zero row advances silently apart from the sound.

@@ -557,9 +557,7 @@ public class PlayerCarControl : MonoBehaviour
 				rigidbody.angularVelocity = Vector3.zero;
 				if (rigidbody.velocity.y > 0f)
 					rigidbody.velocity = new Vector3 (rigidbody.velocity.x, 0f, rigidbody.velocity.z);
-				// Passes raw quaternion components as Euler angles. Any change here alters the
-				// rotation reset.
-				trans.rotation = Quaternion.Euler (trans.rotation.x, trans.rotation.y, 0f);
+				trans.rotation = Quaternion.Euler (trans.eulerAngles.x, trans.eulerAngles.y, 0f);
 				
 				preventVelocityTimeout += Time.fixedDeltaTime;
 				if (preventVelocityTimeout > 0.25f)
@@ -570,7 +568,9 @@ public class PlayerCarControl : MonoBehaviour
 				isKeyboard = true;
 			
 			//INTERACTION - Check if VERTICAL/BREAK/STEERING is pressed
-			isKeyboard = true;
+			if (Input.GetKey (KeyCode.W) || Input.GetKey (KeyCode.S) || Input.GetKey (KeyCode.A) || Input.GetKey (KeyCode.D)
+				|| Input.GetKey (KeyCode.UpArrow) || Input.GetKey (KeyCode.DownArrow) || Input.GetKey (KeyCode.LeftArrow) || Input.GetKey (KeyCode.RightArrow))
+				isKeyboard = true;
 			
 			if (isKeyboard && !isPreventVelocity) {
 				if (Input.GetKey (KeyCode.A) || Input.GetKey (KeyCode.LeftArrow)) {

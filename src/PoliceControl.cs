@@ -179,7 +179,7 @@ public class PoliceControl : MonoBehaviour {
 												 rigidbody.velocity.z);
 			}
 			
-			trans.rotation = Quaternion.Euler(trans.rotation.x, trans.rotation.y, 0);
+			trans.rotation = Quaternion.Euler(trans.eulerAngles.x, trans.eulerAngles.y, 0);
 			preventVelocityTimeout += Time.fixedDeltaTime;
 			
 			if (preventVelocityTimeout > 0.25f){
@@ -673,6 +673,9 @@ public class PoliceControl : MonoBehaviour {
 					} else {
 				 		followThePlayer();
 						
+						rlWheelCollider.brakeTorque = 0;
+						rrWheelCollider.brakeTorque = 0;
+						
 						if (currentSpeed > 30){
 							rlWheelCollider.brakeTorque = 500;
 							rrWheelCollider.brakeTorque = 500;
@@ -680,9 +683,6 @@ public class PoliceControl : MonoBehaviour {
 						
 						rlWheelCollider.motorTorque = isFollowPlayerByBack ? -20 : 20;
 						rrWheelCollider.motorTorque = isFollowPlayerByBack ? -20 : 20;
-						
-						rlWheelCollider.brakeTorque = 0;
-						rrWheelCollider.brakeTorque = 0;
 			 		}
 				} else {
 					followTheRoad();

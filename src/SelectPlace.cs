@@ -14,8 +14,7 @@ public class SelectPlace : BaseMenuControl
     public override void EnableMenu()
     {
         this.button.fontSize = (int)Gh.getX(30f);
-        // selectedPlace is not reset here, so a place chosen on an earlier visit still counts and
-        // a bare release can start a race.
+        this.selectedPlace = -1;
         this.isPlaceClicked = false;
     }
 

@@ -235,7 +235,7 @@ public class GarageTests
     [Fact]
     public void SavedDataIsThereAfterARestart()
     {
-        using var game = NewGame("EarnedCredit\t5500\nScore2\t222\n");
+        using var game = NewGame("EarnedCredit\t5500\nScore2\t222\nCurrentSteerMode\t0\n");
         game.Run("frames 60", "click Settings", "frames 60", "click MANUEL", "click ON", "frames 1", "click METER", "click 1.00",
             "click NORMAL", "frames 1", "click Continue", "frames 1", "click Finish", "frames 60", "click Start", "frames 60",
             "click rightArrowBtn", "frames 2", "click 5000", "frames 2", "click Body Color", "frames 60", "click greenBtn", "click Finish",
@@ -252,6 +252,7 @@ public class GarageTests
         Assert.Contains("mesh garageCar2(Clone)/wheels _MainTex=wheels/wheel3", s[1]);
         Assert.Contains("DrawTexture \"procBarActive\" [] (340, 440, 69, 15)", s[1]); // maneuver 0.42 + 0.025
         Assert.Contains("text twoWayScore \"222\"", s[2]);
+        Assert.Equal("0", game.Saved("CurrentSteerMode"));   // the saved steering (tilt) is kept
     }
 
     [Fact]

@@ -121,7 +121,7 @@ public class RaceTests
     public void OneWayRaceShowsTheHudDrivesAndKeepsTrafficComing()
     {
         using var game = new Game();
-        List<string> s = Screens(game.Run(Commands(To("oneway", "place1"), "screen", "hold W 300", "screen", "click Continue",
+        List<string> s = Screens(game.Run(Commands(To("oneway", "place1"), "screen", "frames 30", "screen", "hold W 300", "screen", "click Continue",
             "hold W 300", "screen", "hold S 40", "screen", Repeat(26, "hold W 100", "screen"))));
 
         Assert.Equal(7, State(s[0]));
@@ -132,17 +132,20 @@ public class RaceTests
         // MUSIC is on at first: the place's tap picks track 1, played at half the music level.
         Assert.True(Shows(s[0], "audio Main Camera sounds/ingamemusic1 0.50"));
 
+        // Until a driving key is pressed, the touch controls drive: with no touch, MANUEL goes on.
+        Assert.True(Speed(s[1]) > 0);
+
         // W drives on until the one-time tip holds the race at 0.1 km; Continue lets it go on.
-        Assert.Contains("gui Button \"Continue\"", s[1]);
-        Assert.Equal("0.10 km", Text(s[1], "distanceText"));
-        Assert.True(Speed(s[1]) > 50);
-        Assert.True(Speed(s[2]) >= 150 && Shows(s[2], "guitexture highSpeedIcon"));
-        Assert.True(Score(s[2]) > 0);
-        Assert.True(Speed(s[3]) < Speed(s[2]) - 20);   // S brakes
+        Assert.Contains("gui Button \"Continue\"", s[2]);
+        Assert.Equal("0.10 km", Text(s[2], "distanceText"));
+        Assert.True(Speed(s[2]) > 50);
+        Assert.True(Speed(s[3]) >= 150 && Shows(s[3], "guitexture highSpeedIcon"));
+        Assert.True(Score(s[3]) > 0);
+        Assert.True(Speed(s[4]) < Speed(s[3]) - 20);   // S brakes
 
         // Long after the first three road pieces are behind, the road and the traffic still come:
         // close overtakes go on beyond 8 km.
-        List<string> late = s.Skip(4).ToList();
+        List<string> late = s.Skip(5).ToList();
         Assert.All(late, x => Assert.Equal(7, State(x)));
         Assert.True(Number(late.Last(), "distanceText") > 9);
         Assert.Contains(late, x => Number(x, "distanceText") > 8 && Popups(x).Any(p => p.StartsWith("+")));
@@ -201,7 +204,7 @@ public class RaceTests
     public void PoliceChasesAndRammingItEliminatesIt()
     {
         using var game = new Game();
-        List<string> s = Screens(game.Run(Commands(To("onewayPolice", "place1"), "screen", PastTheTip, "hold W 520", "screen", "hold A 12",
+        List<string> s = Screens(game.Run(Commands(To("onewayPolice", "place1"), "screen", PastTheTip, "hold W 520", "screen", "hold D 12",
             Repeat(4, "hold W 15", "screen"), "hold W 600", "frames 300", "screen")));
         Assert.True(Shows(s[0], "guitexture mirrorBg"));
         Assert.False(Shows(s[0], Police));
@@ -221,7 +224,7 @@ public class RaceTests
     public void StoppingBesideThePoliceIsBusted()
     {
         using var game = new Game();
-        List<string> s = Screens(game.Run(Commands(To("onewayPolice", "place1"), PastTheTip, "hold W 540", "screen", "hold S 420",
+        List<string> s = Screens(game.Run(Commands(To("onewayPolice", "place1"), PastTheTip, "hold W 500", "screen", "hold S 200",
             Repeat(10, "frames 60", "screen"))));
         Assert.True(Shows(s[0], Police));
         int busted = s.FindIndex(x => Popups(x).Contains("* BUSTED *"));
