@@ -387,7 +387,7 @@ public class GameOverMenu : BaseMenuControl
             {
                 if (ObjectPooling.objList.Count <= 0)
                 {
-                    GameData.TARGET_GAMESTATE = 1;
+                    GameData.TARGET_GAMESTATE = GameStates.IN_GARAGE;
                     Application.LoadLevel("GarageSceneLoading");
                 }
             }
@@ -490,15 +490,15 @@ public class GameOverMenu : BaseMenuControl
             // until ObjectPooling.objList is empty.
             if (GUI.Button(new Rect(Gh.getX(20), Gh.getY(420 + animYOffset), Gh.getX(175), Gh.getY(50)), "Main Menu", button) && ObjectPooling.objList.Count <= 0)
             {
-                GameData.TARGET_GAMESTATE = 1;
+                GameData.TARGET_GAMESTATE = GameStates.IN_GARAGE;
                 Application.LoadLevel("GarageSceneLoading");
             }
 
             if (GUI.Button(new Rect(Gh.getX(300), Gh.getY(420 + animYOffset), Gh.getX(175), Gh.getY(50)), "Settings", button))
             {
-                GameStates.CURRENT_GAME_STATE = 10;
-                // This records that Settings was opened from this screen (state 12).
-                GameStates.PREV_GAME_STATE = 12;
+                GameStates.CURRENT_GAME_STATE = GameStates.IN_SETTINGS;
+                // This records that Settings was opened from this screen.
+                GameStates.PREV_GAME_STATE = (int)GameOverState.GAMEOVER_RESULT;
             }
 
             if (GUI.Button(new Rect(Gh.getX(600), Gh.getY(420 + animYOffset), Gh.getX(175), Gh.getY(50)), "Restart", button) && ObjectPooling.objList.Count <= 0)

@@ -39,25 +39,25 @@ public class GarageCameraControl : MonoBehaviour {
 		}
 
 		switch (GameStates.CURRENT_GAME_STATE) {
-			case 0:
+			case GameStates.IN_MAIN_MENU:
 				showMenu(mainMenu);
 			break;
-			case 1:
+			case GameStates.CUSTOMIZE:
 				showMenu(selectCar);
 			break;
-			case 2:
+			case GameStates.WHEEL:
 				showMenu(selectCarWheel);
 			break;
-			case 3:
+			case GameStates.COLOR:
 				showMenu(selectCarColor);
 			break;
-			case 4:
+			case GameStates.UPGRADE:
 				showMenu(upgradeCar);
 			break;
-			case 5:
+			case GameStates.TRACK:
 				showMenu(selectGameMode);
 			break;
-			case 10:
+			case GameStates.IN_SETTINGS:
 				showMenu(settingsMenu);
 			break;
 			case 11:

@@ -28,32 +28,32 @@ public class PlayGameLogics : MonoBehaviour {
 		
 		switch (GameStates.CURRENT_GAME_STATE) {
 			case 6:
-				GameStates.CURRENT_GAME_STATE = 7;	
+				GameStates.CURRENT_GAME_STATE = GameStates.IN_GAME;	
 			break;
-			case 9:
+			case (int)GameOverState.GAMEOVER:
 				gameoverSlowMotion();
 			break;
-			case 12:
+			case (int)GameOverState.GAMEOVER_RESULT:
 				if (!gameOverMenu.activeSelf) {
 					gameOverMenu.SetActive(true);
 				}
 			break;
-			case 7:
+			case GameStates.IN_GAME:
 				if (!inGameMenu.activeSelf) {
 					inGameMenu.SetActive(true);
 				}
 			break;
-			case 13:
+			case GameStates.IN_PAUSE:
 				if (!pauseMenu.activeSelf) {
 					pauseMenu.SetActive(true);
 				}
 			break;
-			case 8:
+			case GameStates.IN_RESUME:
 				if (!resumeMenu.activeSelf) {
 					resumeMenu.SetActive(true);
 				}
 			break;
-			case 10:
+			case GameStates.IN_SETTINGS:
 				if (!settingsMenu.activeSelf) {
 					settingsMenu.SetActive(true);
 				}
@@ -89,7 +89,7 @@ public class PlayGameLogics : MonoBehaviour {
 			case 3:
 				if (goInterval >= 2f) {
 					goInterval = 0f;
-					GameStates.CURRENT_GAME_STATE = 12;
+					GameStates.CURRENT_GAME_STATE = (int)GameOverState.GAMEOVER_RESULT;
 					if (GameData.IsSound) {
         				audio.volume = GameData.SoundLevel;
 						audio.Play();

@@ -278,14 +278,14 @@ public class PlayerCarControl : MonoBehaviour
 		// and the reverse branch relies on that.
 		currentSpeed = Mathf.Round ((2.0f * Mathf.PI * rlWheelCollider.radius * rlWheelCollider.rpm * 60) / 1000);
 		
-		if (GameStates.CURRENT_GAME_STATE == 7) {
+		if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME) {
 			
 			
 			currentVelocityMagnitude = rigidbody.velocity.magnitude;
 			
 			// A roll beyond 100 degrees means the car has flipped, which ends the run.
-			if (Mathf.DeltaAngle (0, Mathf.Abs (trans.localEulerAngles.z)) > 100 && GameStates.CURRENT_GAME_STATE == 7) {
-				GameStates.CURRENT_GAME_STATE = 9; //GAME OVER
+			if (Mathf.DeltaAngle (0, Mathf.Abs (trans.localEulerAngles.z)) > 100 && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME) {
+				GameStates.CURRENT_GAME_STATE = (int)GameOverState.GAMEOVER;
 				CameraControl.crashPoint = trans.position;
 			}
 			
@@ -398,8 +398,8 @@ public class PlayerCarControl : MonoBehaviour
 			comboSound.volume = 0.2f * GameData.SoundLevel;
 			sparkSound.volume = 0.25f * GameData.SoundLevel;
 			
-			// In state 9, game over, the rear wheels are locked at double brake torque.
-			if (GameStates.CURRENT_GAME_STATE == 9) {
+			// In the game over state, the rear wheels are locked at double brake torque.
+			if (GameStates.CURRENT_GAME_STATE == (int)GameOverState.GAMEOVER) {
 				rlWheelCollider.motorTorque = 0;
 				rrWheelCollider.motorTorque = 0;
 				rlWheelCollider.brakeTorque = breakTorque * 2;
@@ -414,7 +414,7 @@ public class PlayerCarControl : MonoBehaviour
 	
 	private void smokeControl() {
 	
-		if (GameStates.CURRENT_GAME_STATE == 7) {
+		if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME) {
 			LF_smoke.startLifetime = Mathf.Max (0.1f, 0.5f * (1 - speedFactor));
 			RF_smoke.startLifetime = Mathf.Max (0.1f, 0.5f * (1 - speedFactor));
 			RL_smoke.startLifetime = Mathf.Max (0.1f, 0.5f * (1 - speedFactor));
@@ -482,7 +482,7 @@ public class PlayerCarControl : MonoBehaviour
 	
 	private void waterControl(){
 		
-		if(GameStates.CURRENT_GAME_STATE == 7 && currentSpeed > 5){
+		if(GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && currentSpeed > 5){
 			FL_water.enableEmission = true;
 			FR_water.enableEmission = true;
 			RL_water.enableEmission = true;
@@ -548,9 +548,9 @@ public class PlayerCarControl : MonoBehaviour
 	///To prevent a vertical 'rebounce'
 	private void FixedUpdate() {
 		
-		// State 7 is active play. All player input and the post-spawn velocity lock apply only
+		// IN_GAME is active play. All player input and the post-spawn velocity lock apply only
 		// there.
-		if (GameStates.CURRENT_GAME_STATE == 7) {
+		if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME) {
 			// For 0.25 s after spawn or a police hit, upward velocity and all angular velocity are
 			// cancelled, and the input blocks below are skipped.
 			if (isPreventVelocity) {
@@ -928,7 +928,7 @@ public class PlayerCarControl : MonoBehaviour
 	private void positionCorrection() {
 		// Runs only after a collision has armed it. It waits 3 seconds, or 6 while any police car
 		// exists, then acts once and disarms.
-		if (GameStates.CURRENT_GAME_STATE != 7 || !isNeedPosCorrection)
+		if (GameStates.CURRENT_GAME_STATE != GameStates.IN_GAME || !isNeedPosCorrection)
 			return;
 		
 		positionCorrectionTimeCount += Time.fixedDeltaTime;
@@ -965,7 +965,7 @@ public class PlayerCarControl : MonoBehaviour
 			if (min < 10) /********* Touching a police car when changing a direction !! : you will be busted:) **************/
 			{
 				CameraControl.crashPoint = trans.position;
-				GameStates.CURRENT_GAME_STATE = 9;
+				GameStates.CURRENT_GAME_STATE = (int)GameOverState.GAMEOVER;
 				
 				GameObject flyScoreText = (GameObject)Instantiate (flyingScoreTextPrefab, Vector3.zero, Quaternion.identity);
 				flyScoreText.GetComponent<FlyingScoreText> ().scoreText = "* BUSTED *";
@@ -1044,12 +1044,12 @@ public class PlayerCarControl : MonoBehaviour
 				// 150 or more if velocity magnitude dropped by over 8 since the last frame.
 				// Otherwise the police car is taken down. currentVelocityMagnitude is refreshed
 				// each Update, so it holds the pre-impact speed.
-				if (GameStates.CURRENT_GAME_STATE == 7 && (currentSpeed < 30 || ( Mathf.Abs(currentVelocityMagnitude - rigidbody.velocity.magnitude) > 8f && currentSpeed >= 150f))) {
+				if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && (currentSpeed < 30 || ( Mathf.Abs(currentVelocityMagnitude - rigidbody.velocity.magnitude) > 8f && currentSpeed >= 150f))) {
 					
 			
 					
 					CameraControl.crashPoint = collision.contacts[0].point;
-					GameStates.CURRENT_GAME_STATE = 9;
+					GameStates.CURRENT_GAME_STATE = (int)GameOverState.GAMEOVER;
 					
 					if (GameData.IsSound) crashSound.Play ();
 					
@@ -1089,9 +1089,9 @@ public class PlayerCarControl : MonoBehaviour
 				CameraControl.iswibrate = true;
 				// Traffic hits are fatal only at 150 or more with a velocity drop over 7.5.
 				// Lighter contact just gives sparks, or a small explosion below 150.
-				if (Mathf.Abs (currentVelocityMagnitude - rigidbody.velocity.magnitude) > 7.5f && GameStates.CURRENT_GAME_STATE == 7 && currentSpeed >= 150f) {
+				if (Mathf.Abs (currentVelocityMagnitude - rigidbody.velocity.magnitude) > 7.5f && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && currentSpeed >= 150f) {
 					CameraControl.crashPoint = collision.contacts[0].point;
-					GameStates.CURRENT_GAME_STATE = 9;
+					GameStates.CURRENT_GAME_STATE = (int)GameOverState.GAMEOVER;
 					
 					if(GameData.IsSound) crashSound.Play ();
 					
@@ -1181,7 +1181,7 @@ public class PlayerCarControl : MonoBehaviour
 	private void OnTriggerExit(Collider other) {
 		// A near miss scores when a traffic car leaves our trigger at 150 or more. The popup
 		// appears on the side the vehicle passed.
-		if (currentSpeed >= 150f && GameStates.CURRENT_GAME_STATE == 7 && other.transform.tag.Equals ("vehicle")) {
+		if (currentSpeed >= 150f && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && other.transform.tag.Equals ("vehicle")) {
 			int overTakeCount = InGameStatics.IncCloseOverTakeCount ();
 			float leftRightVal = Mathf.Sign (other.transform.position.x - trans.position.x);
 			
@@ -1197,7 +1197,7 @@ public class PlayerCarControl : MonoBehaviour
 	
 	private void showPoliceDefeated(){
 
-		if (GameStates.CURRENT_GAME_STATE == 7) {
+		if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME) {
 
 
 			int defeatedCnt = InGameStatics.IncDefeatedCount ();
@@ -1224,7 +1224,7 @@ public class PlayerCarControl : MonoBehaviour
 	*/
 	private void OnTriggerEnter(Collider other) {
 		
-		if (GameStates.CURRENT_GAME_STATE == 7) {
+		if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME) {
 			if (other.transform.tag.Equals("inside")) {
 				CameraControl.isInside = true;
 			} else if (other.transform.tag.Equals("outside")) {
@@ -1285,7 +1285,7 @@ public class PlayerCarControl : MonoBehaviour
 		}
 		
 		// Play sound
-		if (GameData.IsSound && GameStates.CURRENT_GAME_STATE == 7) {
+		if (GameData.IsSound && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME) {
 			if (!motorSound.isPlaying)
 				motorSound.Play ();
 		} else {

@@ -46,7 +46,7 @@ public class SelectGameMode : BaseMenuControl
         this.TapSelect();
         if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
         {
-            GameStates.CURRENT_GAME_STATE = 1;
+            GameStates.CURRENT_GAME_STATE = GameStates.CUSTOMIZE;
         }
     }
 
@@ -141,7 +141,7 @@ public class SelectGameMode : BaseMenuControl
         GUI.Label(new Rect(Gh.getX(25f), Gh.getY(30f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "GAME MODE", this.label);
         if (GUI.Button(new Rect(Gh.getX(20f), Gh.getY(420f + this.animYOffset), Gh.getX(175f), Gh.getY(50f)), "Back", this.button))
         {
-            GameStates.CURRENT_GAME_STATE = 1;
+            GameStates.CURRENT_GAME_STATE = GameStates.CUSTOMIZE;
         }
     }
 

@@ -27,7 +27,7 @@ public class SelectPlace : BaseMenuControl
         this.TapSelect();
         if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
         {
-            GameStates.CURRENT_GAME_STATE = 5;
+            GameStates.CURRENT_GAME_STATE = GameStates.TRACK;
         }
     }
 
@@ -122,7 +122,7 @@ public class SelectPlace : BaseMenuControl
         GUI.Label(new Rect(Gh.getX(25f), Gh.getY(30f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "LOCATIONS", this.label);
         if (GUI.Button(new Rect(Gh.getX(20f), Gh.getY(410f + this.animYOffset), Gh.getX(175f), Gh.getY(50f)), "Back", this.button))
         {
-            GameStates.CURRENT_GAME_STATE = 5;
+            GameStates.CURRENT_GAME_STATE = GameStates.TRACK;
         }
     }
 

@@ -79,9 +79,9 @@ public class SettingsMenu : BaseMenuControl
                 GameData.IsSound = !GameData.IsSound;
             }
             GUI.Label(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "GFX QUALITY", this.label);
-            // When opened from state 13 the quality button is greyed and its click ignored below,
+            // When opened from pause the quality button is greyed and its click ignored below,
             // so quality cannot change there.
-            if (GameStates.PREV_GAME_STATE == 13)
+            if (GameStates.PREV_GAME_STATE == GameStates.IN_PAUSE)
             {
                 this.settingsButton.normal.textColor = new Color(0.5f, 0.5f, 0.5f);
                 this.settingsButton.active.textColor = new Color(0.5f, 0.5f, 0.5f);
@@ -89,7 +89,7 @@ public class SettingsMenu : BaseMenuControl
             }
             if (GUI.Button(new Rect(Gh.getX(25f), Gh.getY(220f + this.animYOffset), Gh.getX(150f), Gh.getY(40f)), (GameData.CurrentGfxQuality != GfxQuality.NORMAL) ? "HIGH" : "NORMAL", this.settingsButton))
             {
-                if (GameStates.PREV_GAME_STATE != 13)
+                if (GameStates.PREV_GAME_STATE != GameStates.IN_PAUSE)
                 {
                     // Switching up to HIGH asks for confirmation first; switching down to NORMAL
                     // applies at once with quality level 0.

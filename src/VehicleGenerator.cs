@@ -63,7 +63,7 @@ public class VehicleGenerator : MonoBehaviour {
 	
 	void LateUpdate () {
 		
-		if (GameStates.CURRENT_GAME_STATE == 7) {
+		if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME) {
 			positionCorrection();
 			switch (GameData.CurrentGameMode) {
 				case GameMode.ONE_WAY:
