@@ -189,7 +189,7 @@ public class CameraControl : MonoBehaviour
 		{
 			if(!policeCar)
 			{
-				if(PlayerCarControl.currentSpeed > 150)
+				if(PlayerCarControl.currentSpeed > GameData.HIGH_SPEED)
 				{
 					if(!startPoliceAlive)
 					{

@@ -228,10 +228,10 @@ public class GameOverMenu : BaseMenuControl
                 }
                 break;
             case 1 :
-                highSpeedText.Text = string.Format("{0:0.00} mi", InGameStatics.distanceInHighSpeed * 0.621370f);
+                highSpeedText.Text = string.Format("{0:0.00} mi", InGameStatics.distanceInHighSpeed * GameData.MPH_COEF);
                 if (GameData.CurrentGameMode != GameMode.POLICE)
                 {
-                    oppositeText.Text = string.Format("{0:0.00} mi", InGameStatics.distanceInWrongDir * 0.621370f);
+                    oppositeText.Text = string.Format("{0:0.00} mi", InGameStatics.distanceInWrongDir * GameData.MPH_COEF);
                 }
                 break;
         }

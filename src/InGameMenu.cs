@@ -223,8 +223,8 @@ public class InGameMenu : BaseMenuControl {
             case 1: //imperial
                 // Converts km to miles with the factor 0.62137. For example, 10 km shows as 6.21
                 // mi.
-                distanceText.Text = string.Format("{0:0.00} mi", InGameStatics.distance * 0.62137f);
-                speedText.Text = Mathf.Round(deltaTime * 0.62137f).ToString() + " mph";
+                distanceText.Text = string.Format("{0:0.00} mi", InGameStatics.distance * GameData.MPH_COEF);
+                speedText.Text = Mathf.Round(deltaTime * GameData.MPH_COEF).ToString() + " mph";
                 break;
         }
 
@@ -277,7 +277,7 @@ public class InGameMenu : BaseMenuControl {
 
 	    // The threshold compares the raw speed, not the smoothed value, and it uses km/h units
 	    // whatever display unit is chosen.
-	    if (PlayerCarControl.currentSpeed >= 150)
+	    if (PlayerCarControl.currentSpeed >= GameData.HIGH_SPEED)
 	    {
             highSpeedIcon.enabled = true; 
         }

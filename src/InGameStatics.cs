@@ -84,7 +84,7 @@ public class InGameStatics : MonoBehaviour
 			{
 				scoreTimeCount = 0;
 				
-				if(PlayerCarControl.currentSpeed >= 150)
+				if(PlayerCarControl.currentSpeed >= GameData.HIGH_SPEED)
 				{
 					score += 25;
 				}

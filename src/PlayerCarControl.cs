@@ -152,16 +152,16 @@ public class PlayerCarControl : MonoBehaviour
 		// Top speed scales with speed plus acceleration upgrade: 400 per point, so speed 1 with
 		// upgrade 0 gives 400. Gear thresholds, the steering speed factor and the motor torque all
 		// derive from this value.
-		maxVerticalSpeed = (float)200 * (2f * (float)(playerCarDef.speed + playerCarDef.acceUpgrade));
+		maxVerticalSpeed = GameData.ACCE_SPEED * (playerCarDef.speed + playerCarDef.acceUpgrade);
 		
 		//Use the maxVerticalSpeed from the car definition 
 		motorTorque = maxVerticalSpeed * 0.2f;
 		
-		breakTorque = 256 * (playerCarDef.brake + playerCarDef.wheelbrakeUpgrade);
+		breakTorque = GameData.BRAKE_SPEED * (playerCarDef.brake + playerCarDef.wheelbrakeUpgrade);
 
-		steeringSwipeSpeed = 10f * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
-		steeringTouchSpeed = 5f * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
-		steeringAcceSpeed = 17.5f * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
+		steeringSwipeSpeed = GameData.STEERING_SWIPE_SPEED * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
+		steeringTouchSpeed = GameData.STEERING_TOUCH_SPEED * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
+		steeringAcceSpeed = GameData.STEERING_ACCE_SPEED * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
 
 		
 		PlayerCarDef.LoadCarBodyTexture (carIndex, playerCarDef.bodyColorIndex, bodyColorMat);
@@ -295,11 +295,11 @@ public class PlayerCarControl : MonoBehaviour
 			
 			InGameStatics.distance += (currentSpeed * Time.deltaTime / 1000f);
 			
-			if(currentSpeed >= 150f){
+			if(currentSpeed >= GameData.HIGH_SPEED){
 				InGameStatics.distanceInHighSpeed += (currentSpeed * Time.deltaTime / 1000f);
 			}
 
-			if(GameData.CurrentGameMode == GameMode.WRONG_WAY && currentSpeed >= 150f){
+			if(GameData.CurrentGameMode == GameMode.WRONG_WAY && currentSpeed >= GameData.HIGH_SPEED){
 				InGameStatics.distanceInWrongDir += (currentSpeed * Time.deltaTime / 1000f);
 			}
 
@@ -878,7 +878,7 @@ public class PlayerCarControl : MonoBehaviour
 			}
 			
 			if (hit.distance > 10.0f && GameData.CurrentGameMode == GameMode.TWO_WAY) { //wrong way
-				if(currentSpeed >= 150f){
+				if(currentSpeed >= GameData.HIGH_SPEED){
 					InGameStatics.distanceInWrongDir += (currentSpeed * Time.fixedDeltaTime / 1000f);
 				}
 				IsInWrongWay = true;
@@ -1044,7 +1044,7 @@ public class PlayerCarControl : MonoBehaviour
 				// 150 or more if velocity magnitude dropped by over 8 since the last frame.
 				// Otherwise the police car is taken down. currentVelocityMagnitude is refreshed
 				// each Update, so it holds the pre-impact speed.
-				if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && (currentSpeed < 30 || ( Mathf.Abs(currentVelocityMagnitude - rigidbody.velocity.magnitude) > 8f && currentSpeed >= 150f))) {
+				if (GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && (currentSpeed < 30 || ( Mathf.Abs(currentVelocityMagnitude - rigidbody.velocity.magnitude) > 8f && currentSpeed >= GameData.HIGH_SPEED))) {
 					
 			
 					
@@ -1089,7 +1089,7 @@ public class PlayerCarControl : MonoBehaviour
 				CameraControl.iswibrate = true;
 				// Traffic hits are fatal only at 150 or more with a velocity drop over 7.5.
 				// Lighter contact just gives sparks, or a small explosion below 150.
-				if (Mathf.Abs (currentVelocityMagnitude - rigidbody.velocity.magnitude) > 7.5f && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && currentSpeed >= 150f) {
+				if (Mathf.Abs (currentVelocityMagnitude - rigidbody.velocity.magnitude) > 7.5f && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && currentSpeed >= GameData.HIGH_SPEED) {
 					CameraControl.crashPoint = collision.contacts[0].point;
 					GameStates.CURRENT_GAME_STATE = (int)GameOverState.GAMEOVER;
 					
@@ -1101,7 +1101,7 @@ public class PlayerCarControl : MonoBehaviour
 					preventVelocityTimeout = 0f;
 					
 				} else {/******** HIGH SPEED!!!!! 150km/h *******/
-					if(currentSpeed >= 150f){
+					if(currentSpeed >= GameData.HIGH_SPEED){
 						generateSparkEffect (new Vector3 (collision.contacts[0].point.x, (trans.position.y + 0.5f), collision.contacts[0].point.z), Quaternion.Euler (trans.eulerAngles));
 						if(GameData.IsSound && !sparkSound.isPlaying) sparkSound.Play ();
 					}else {
@@ -1181,7 +1181,7 @@ public class PlayerCarControl : MonoBehaviour
 	private void OnTriggerExit(Collider other) {
 		// A near miss scores when a traffic car leaves our trigger at 150 or more. The popup
 		// appears on the side the vehicle passed.
-		if (currentSpeed >= 150f && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && other.transform.tag.Equals ("vehicle")) {
+		if (currentSpeed >= GameData.HIGH_SPEED && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && other.transform.tag.Equals ("vehicle")) {
 			int overTakeCount = InGameStatics.IncCloseOverTakeCount ();
 			float leftRightVal = Mathf.Sign (other.transform.position.x - trans.position.x);
 			
