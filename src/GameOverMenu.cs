@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class GameOverMenu : BaseMenuControl
@@ -117,7 +116,7 @@ public class GameOverMenu : BaseMenuControl
         // == 0.
         if (adCount % admobIndex == 0 && adCount > 1)
         {
-            int res = GameData.CallAndroidMethodCurrentActivity("showAd", string.Empty);
+            GameData.CallAndroidMethodCurrentActivity("showAd", string.Empty);
         }
         adCount++;
 
@@ -139,8 +138,8 @@ public class GameOverMenu : BaseMenuControl
         // These handlers are removed again in DisableMenu. Removing a fresh delegate works because
         // C# delegate equality compares the target and method, not the instance. Keep the two
         // methods paired, or handlers will pile up and fire more than once.
-        GooglePlusHelper.OnFirstLogin += new GooglePlusHelper.GoogleLoginAction(onFirstLoginCallback);
-        FacebookHelper.OnFirstLogin += new FacebookHelper.FacebookInitAction(onFirstFacebookLoginCallback);
+        GooglePlusHelper.OnFirstLogin += onFirstLoginCallback;
+        FacebookHelper.OnFirstLogin += onFirstFacebookLoginCallback;
 
         if (collectCreditSound)
         {
@@ -155,8 +154,8 @@ public class GameOverMenu : BaseMenuControl
     public override void DisableMenu()
     {
         isCleared = false;
-        GooglePlusHelper.OnFirstLogin -= new GooglePlusHelper.GoogleLoginAction(onFirstLoginCallback);
-        FacebookHelper.OnFirstLogin -= new FacebookHelper.FacebookInitAction(onFirstFacebookLoginCallback);
+        GooglePlusHelper.OnFirstLogin -= onFirstLoginCallback;
+        FacebookHelper.OnFirstLogin -= onFirstFacebookLoginCallback;
     }
 
     private void onFirstLoginCallback(bool isShow)
@@ -308,7 +307,7 @@ public class GameOverMenu : BaseMenuControl
                     }
                     // Each state shows the total of the rows that have already settled, so the
                     // total grows row by row.
-                    totalText.Text = (earnedOverTake).ToString();
+                    totalText.Text = earnedOverTake.ToString();
                     break;
                 case 2 :
                     earn3ScaleOffset = Mathf.Lerp(earn3ScaleOffset, 1f, 15f * menuDeltaTime);

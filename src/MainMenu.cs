@@ -58,13 +58,13 @@ public class MainMenu : BaseMenuControl {
 
         // Submits all four mode high scores, then opens the screen chosen by socialRedirect. With
         // the value 0 set here, that is the leaderboard UI.
-        Social.ReportScore((long)GameData.Score1, "LEADERBOARD_ID_POLICE", null);
+        Social.ReportScore(GameData.Score1, "LEADERBOARD_ID_POLICE", null);
 
-        Social.ReportScore((long)GameData.Score2, "LEADERBOARD_ID_PASSENGER", null);
+        Social.ReportScore(GameData.Score2, "LEADERBOARD_ID_PASSENGER", null);
 
-        Social.ReportScore((long)GameData.Score3, "LEADERBOARD_ID_TAXI", null);
+        Social.ReportScore(GameData.Score3, "LEADERBOARD_ID_TAXI", null);
 
-        Social.ReportScore((long)GameData.Score4, "LEADERBOARD_ID_WRONG_WAY", null);
+        Social.ReportScore(GameData.Score4, "LEADERBOARD_ID_WRONG_WAY", null);
 
         if (socialRedirect == 0)
         {

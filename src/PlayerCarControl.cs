@@ -425,7 +425,7 @@ public class PlayerCarControl : MonoBehaviour
 			RL_smoke.emissionRate = 30 + (50 * speedFactor);
 			RR_smoke.emissionRate = 30 + (50 * speedFactor);
 			
-			if ((isBreak && currentSpeed > (int)(20.0f) ) || (isVerticalMove && currentSpeed < (int)(40.0f) )) {
+			if ((isBreak && currentSpeed > 20) || (isVerticalMove && currentSpeed < 40)) {
 				if (isVerticalMove) {
 					RL_smoke.enableEmission = true;
 					RR_smoke.enableEmission = true;	
@@ -843,7 +843,7 @@ public class PlayerCarControl : MonoBehaviour
 			rigidbody.angularVelocity = new Vector3 (rigidbody.angularVelocity.x, rigidbody.angularVelocity.y, 0);
 		
 		//Limit angle
-		speedFactor = Mathf.Min (1, currentSpeed / (float)maxVerticalSpeed);
+		speedFactor = Mathf.Min (1, currentSpeed / maxVerticalSpeed);
 		float tmpVal = Mathf.Min (1, currentSpeed / 300);
 		limitAngle = Mathf.Lerp (maxSteeringAngle, minSteeringAngle, tmpVal);
 

@@ -1044,7 +1044,7 @@ public class PoliceControl : MonoBehaviour {
 	float preventVelocityTimeout;
 	
 	AudioSource addAudio (AudioClip clip, bool loop, bool playAwake, float vol) {
-		AudioSource newAudio  = (AudioSource)gameObject.AddComponent<AudioSource>();
+		AudioSource newAudio  = gameObject.AddComponent<AudioSource>();
 		newAudio.clip = clip;
 		newAudio.loop = loop;
 		newAudio.playOnAwake = playAwake;

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -29,7 +28,7 @@ public class SelectCar : BaseMenuControl
 
     Transform carStand;
     string dialogText = string.Empty;
-    string dialogTitle = String.Empty;
+    string dialogTitle = string.Empty;
     Rect dialogWindowRect;
     Rect buyDialogWindowRect;
     bool isShowDialogWindow = false;
@@ -56,7 +55,7 @@ public class SelectCar : BaseMenuControl
 
     public override void EnableMenu()
     {
-        GameData.CallAndroidMethodCurrentActivity(("showBannerAd"), ("0"));
+        GameData.CallAndroidMethodCurrentActivity("showBannerAd", "0");
 
         buyButton.contentOffset = new Vector2(Gh.getX(-20.0f), Gh.getX(-2.0f));
         buy2Button.fontSize = (int)Gh.getX(25);

@@ -17,9 +17,9 @@ public class SettingsMenu : BaseMenuControl
         this.settingsButton.fontSize = (int)Gh.getX(25f);
         this.googleBtn.fontSize = (int)Gh.getX(25f);
         this.facebookBtn.fontSize = (int)Gh.getX(25f);
-        this.SliderSkin.horizontalSlider.fixedHeight = (float)((int)Gh.getY(40f));
-        this.SliderSkin.horizontalSliderThumb.fixedWidth = (float)((int)Gh.getX(44f));
-        this.SliderSkin.horizontalSliderThumb.fixedHeight = (float)((int)Gh.getX(44f));
+        this.SliderSkin.horizontalSlider.fixedHeight = (int)Gh.getY(40f);
+        this.SliderSkin.horizontalSliderThumb.fixedWidth = (int)Gh.getX(44f);
+        this.SliderSkin.horizontalSliderThumb.fixedHeight = (int)Gh.getX(44f);
         // Subscribed on enable and removed on disable so repeated visits do not stack handlers.
         GooglePlusHelper.OnFirstLogin += this.onFirstLoginCallback;
     }
@@ -46,7 +46,7 @@ public class SettingsMenu : BaseMenuControl
         {
             // While the graphics dialog is open the normal controls are not drawn at all, so they
             // cannot be clicked behind it.
-            this.dialogWindowRect = GUI.Window(0, this.dialogWindowRect, new GUI.WindowFunction(this.doGfxDialogWindow), string.Empty, new GUIStyle());
+            this.dialogWindowRect = GUI.Window(0, this.dialogWindowRect, this.doGfxDialogWindow, string.Empty, new GUIStyle());
         }
         else
         {
@@ -166,10 +166,10 @@ public class SettingsMenu : BaseMenuControl
     /// </summary>
     private void onFirstLoginCallback(bool isShow)
     {
-        Social.ReportScore((long)GameData.Score1, "LEADERBOARD_ID_ONE_WAY", null);
-        Social.ReportScore((long)GameData.Score2, "LEADERBOARD_ID_TWO_WAY", null);
-        Social.ReportScore((long)GameData.Score3, "LEADERBOARD_ID_WRONG_WAY", null);
-        Social.ReportScore((long)GameData.Score4, "LEADERBOARD_ID_POLICE", null);
+        Social.ReportScore(GameData.Score1, "LEADERBOARD_ID_ONE_WAY", null);
+        Social.ReportScore(GameData.Score2, "LEADERBOARD_ID_TWO_WAY", null);
+        Social.ReportScore(GameData.Score3, "LEADERBOARD_ID_WRONG_WAY", null);
+        Social.ReportScore(GameData.Score4, "LEADERBOARD_ID_POLICE", null);
     }
 
     private void doGfxDialogWindow(int windowID)
