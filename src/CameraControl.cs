@@ -273,7 +273,7 @@ public class CameraControl : MonoBehaviour
 			// Sine phase advances 20 rad/s; stopping at 4.5 rad gives roughly 0.7 of a wave in
 			// about 0.225 s. Amplitude scales with speed, e.g. speed 200 gives up to 0.5 units.
 			vibrateVal += 20 * Time.deltaTime;
-			vibrateFactor = Mathf.Sin(vibrateVal) * 1;
+			vibrateFactor = Mathf.Sin(vibrateVal);
 			vibrateFactor *= PlayerCarControl.currentSpeed / 400;
 			if(vibrateVal > 4.5f)
 			{
@@ -322,10 +322,7 @@ public class CameraControl : MonoBehaviour
 					// then aim at a point 2 units above the car.
 					trans.position = playerCar.transform.position + (Vector3.up * yFactor);
 					
-					Vector3 schange = trans.position;
-					schange -= playerRot * Vector3.forward * zFactor;
-					
-					trans.position = schange;
+					trans.position -= playerRot * Vector3.forward * zFactor;
 					
 					trans.LookAt(playerCar.transform.position + (Vector3.up * 2));
 				}

@@ -46,7 +46,7 @@ public class GameOverMenu : BaseMenuControl
     private float totalEarnScaleOffset = 1f;
     private float scoreScaleOffset = 1f;
 
-    private float scoreDelay1;
+    private float scoreDelay;
     private int displayedScore;
 
     public AudioClip collectCreditClip;
@@ -401,36 +401,36 @@ public class GameOverMenu : BaseMenuControl
     {
         if (displayedScore < InGameStatics.score)
         {
-            scoreDelay1 += menuDeltaTime;
-            if (scoreDelay1 < 0.05f)
+            scoreDelay += menuDeltaTime;
+            if (scoreDelay < 0.05f)
             {
                 return;
             }
             // Every step pulses the score text to 1.5× and replays the coin sound.
             scoreScaleOffset = 1.5f;
 
-            scoreDelay1 = 0.0f;
+            scoreDelay = 0.0f;
             // The step is always smaller than the remaining gap, or exactly 1 when the gap is 5 or
             // less, so displayedScore never passes InGameStatics.score. For a gap of 2500, the
             // steps are +2000, then four +100s reach a gap of 100, then +10s, and so on.
-            int tmpDist = InGameStatics.score - displayedScore;
-            if (tmpDist > 2000)
+            int gap = InGameStatics.score - displayedScore;
+            if (gap > 2000)
             {
                 displayedScore += 2000;
             }
-            else if (tmpDist > 1000)
+            else if (gap > 1000)
             {
                 displayedScore += 1000;
             }
-            else if (tmpDist > 100)
+            else if (gap > 100)
             {
                 displayedScore += 100;
             }
-            else if (tmpDist > 10)
+            else if (gap > 10)
             {
                 displayedScore += 10;
             }
-            else if (tmpDist > 5)
+            else if (gap > 5)
             {
                 displayedScore += 5;
             }
@@ -556,7 +556,7 @@ public class GameOverMenu : BaseMenuControl
     /// </summary>
     private void saveScore()
     {
-        int rs = 0;
+        int newBest = 0;
         switch (GameData.CurrentGameMode)
         {
             case GameMode.ONE_WAY :
@@ -564,7 +564,7 @@ public class GameOverMenu : BaseMenuControl
                 {
                     GameData.Score1 = InGameStatics.score;
                     isBestScore = true;
-                    rs = GameData.Score1;
+                    newBest = GameData.Score1;
                     if (GameData.isSocialEnabled)
                     {
                         Social.ReportScore(GameData.Score1, "LEADERBOARD_ONE_WAY_ID", null);
@@ -576,7 +576,7 @@ public class GameOverMenu : BaseMenuControl
                 {
                     GameData.Score2 = InGameStatics.score;
                     isBestScore = true;
-                    rs = GameData.Score2;
+                    newBest = GameData.Score2;
                     if (GameData.isSocialEnabled)
                     {
                         Social.ReportScore(GameData.Score2, "LEADERBOARD_TWO_WAY_ID", null);
@@ -588,7 +588,7 @@ public class GameOverMenu : BaseMenuControl
                 {
                     GameData.Score3 = InGameStatics.score;
                     isBestScore = true;
-                    rs = GameData.Score3;
+                    newBest = GameData.Score3;
                     if (GameData.isSocialEnabled)
                     {
                         Social.ReportScore(GameData.Score3, "LEADERBOARD_WRONG_WAY_ID", null);
@@ -600,7 +600,7 @@ public class GameOverMenu : BaseMenuControl
                 {
                     GameData.Score4 = InGameStatics.score;
                     isBestScore = true;
-                    rs = GameData.Score4;
+                    newBest = GameData.Score4;
                     if (GameData.isSocialEnabled)
                     {
                         Social.ReportScore(GameData.Score4, "LEADERBOARD_POLICE_ID", null);
@@ -609,18 +609,18 @@ public class GameOverMenu : BaseMenuControl
                 break;
         }
 
-        // rs stays 0 unless a new best was set in this call.
+        // newBest stays 0 unless a new best was set in this call.
         if (GameData.isSocialEnabled && isBestScore)
         {
-            if (rs >= 2000)
+            if (newBest >= 2000)
             {
                 NerdGPG.Instance().unlockAchievement("ACHIEVEMENT_SCORE_ID", null);
             }
-            else if (rs >= 10000)
+            else if (newBest >= 10000)
             {
                 NerdGPG.Instance().unlockAchievement("ACHIEVEMENT_SCORE_ID", null);
             }
-            else if (rs >= 25000)
+            else if (newBest >= 25000)
             {
                 NerdGPG.Instance().unlockAchievement("ACHIEVEMENT_SCORE_ID", null);
             }

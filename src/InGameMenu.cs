@@ -206,10 +206,10 @@ public class InGameMenu : BaseMenuControl {
             Time.timeScale = 0;
         }
 
-        // Despite its name, this is a low-pass filtered speed, 90% old value and 10% new, so the
+        // A low-pass filtered speed, 90% old value and 10% new, so the
         // readout does not flicker. For example, old 100 and current 110 gives 101.
-        float deltaTime = (oldSpeed * 0.90f + PlayerCarControl.currentSpeed * 0.10f);
-        oldSpeed = deltaTime;
+        float smoothedSpeed = (oldSpeed * 0.90f + PlayerCarControl.currentSpeed * 0.10f);
+        oldSpeed = smoothedSpeed;
 
         comboTitleText.Text = "Combo";
 
@@ -217,14 +217,14 @@ public class InGameMenu : BaseMenuControl {
         {
             case 0: //metric 
                 distanceText.Text = string.Format("{0:0.00} km", InGameStatics.distance);
-                speedText.Text = Mathf.Round(deltaTime).ToString() + " km/h";
+                speedText.Text = Mathf.Round(smoothedSpeed).ToString() + " km/h";
                 break;
 
             case 1: //imperial
                 // Converts km to miles with the factor 0.62137. For example, 10 km shows as 6.21
                 // mi.
                 distanceText.Text = string.Format("{0:0.00} mi", InGameStatics.distance * GameData.MPH_COEF);
-                speedText.Text = Mathf.Round(deltaTime * GameData.MPH_COEF).ToString() + " mph";
+                speedText.Text = Mathf.Round(smoothedSpeed * GameData.MPH_COEF).ToString() + " mph";
                 break;
         }
 

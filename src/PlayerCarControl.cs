@@ -844,8 +844,8 @@ public class PlayerCarControl : MonoBehaviour
 		
 		//Limit angle
 		speedFactor = Mathf.Min (1, currentSpeed / maxVerticalSpeed);
-		float tmpVal = Mathf.Min (1, currentSpeed / 300);
-		limitAngle = Mathf.Lerp (maxSteeringAngle, minSteeringAngle, tmpVal);
+		float currentSpeedFactor = Mathf.Min (1, currentSpeed / 300);
+		limitAngle = Mathf.Lerp (maxSteeringAngle, minSteeringAngle, currentSpeedFactor);
 
 		steeringAngle = Mathf.Max (-limitAngle, Mathf.Min (limitAngle, steeringAngle));
 		// This is 0..1 and is used for water spray skew. The divide needs limitAngle above zero,
@@ -948,14 +948,14 @@ public class PlayerCarControl : MonoBehaviour
 			
 			GameObject[] police = GameObject.FindGameObjectsWithTag ("police");
 			float min = 999;
-			float tmp = 0;
+			float dist = 0;
 			
 			foreach (GameObject p in police) {
 				if (p.GetComponent<PoliceControl> ().isDeath == false) {
-					tmp = Vector3.Distance (trans.position, p.transform.position);
+					dist = Vector3.Distance (trans.position, p.transform.position);
 					
-					if (min > tmp) {
-						min = tmp;
+					if (min > dist) {
+						min = dist;
 					}
 				}
 			}

@@ -729,8 +729,7 @@ public class PoliceControl : MonoBehaviour {
 	void followThePlayer () {
 		Vector3 playerPos = trans.InverseTransformPoint(new Vector3(PlayerCarControl.currentPos.x, trans.position.y, PlayerCarControl.currentPos.z));
 		
-		float steer = maxSteeringAngle * (playerPos.x / playerPos.magnitude);
-  		steeringAngle = steer;
+		steeringAngle = maxSteeringAngle * (playerPos.x / playerPos.magnitude);
   		
   		if (isFollowPlayerByBack){
   			// When reversing, steering is mirrored.
@@ -778,8 +777,7 @@ public class PoliceControl : MonoBehaviour {
 										hit.point.z)
 										);
               	
- 				float steer = maxSteeringAngle * (t.x / t.magnitude);
- 				steeringAngle = steer;
+ 				steeringAngle = maxSteeringAngle * (t.x / t.magnitude);
  				setSteeringAngle();
 			}
 		}
@@ -793,8 +791,7 @@ public class PoliceControl : MonoBehaviour {
 		float dif = maxVerticalSpeed/350;
 		
 		float maxDistToCheckSpeed = 30;
-		float fd = forwardDist;
-		float minDist = Mathf.Min(fd, maxDistToCheckSpeed);
+		float minDist = Mathf.Min(forwardDist, maxDistToCheckSpeed);
 		
 		float maxDistToGo = 25;
 		// dist is the gap to a point torqueDist ahead of the player, capped at 25. If the car is
@@ -825,7 +822,7 @@ public class PoliceControl : MonoBehaviour {
 		// Behind the camera the car always drives on unless the player is directly ahead.
 		// Otherwise it needs a clear gap, no slowdown, speed under the cap and no forced brake.
 		if ((trans.position.z <= CameraControl.currentZPos && !forwardTag.Equals("Player")) 
-		 || ((fd > 30 * dif) && !isSlowdown && (currentSpeed < maxVerticalSpeed) && !isForceBrake)){
+		 || ((forwardDist > 30 * dif) && !isSlowdown && (currentSpeed < maxVerticalSpeed) && !isForceBrake)){
 		 
 			rlWheelCollider.brakeTorque = 0;
 			rrWheelCollider.brakeTorque = 0;
@@ -851,10 +848,10 @@ public class PoliceControl : MonoBehaviour {
 			rlWheelCollider.motorTorque = 0;
 			rrWheelCollider.motorTorque = 0;
 			
-			if (fd < 20 * dif || isForceBrake || isSlowdown){
-				if (fd < 20 * dif){
-					// The brake grows as the obstacle nears. At fd 10: 1000 × (1 − 10/30) ≈ 667;
-					// at fd 0 it is the full 1000.
+			if (forwardDist < 20 * dif || isForceBrake || isSlowdown){
+				if (forwardDist < 20 * dif){
+					// The brake grows as the obstacle nears. At forwardDist 10: 1000 × (1 − 10/30) ≈ 667;
+					// at 0 it is the full 1000.
 					rlWheelCollider.brakeTorque = brakeTorque * (1 - (minDist / maxDistToCheckSpeed));
 					rrWheelCollider.brakeTorque = rlWheelCollider.brakeTorque;
 				} else if (isSlowdown){
@@ -884,9 +881,9 @@ public class PoliceControl : MonoBehaviour {
 			}
 		}
 		
-		// The sideways step shrinks when the road ahead is open. fd ≤ 100 gives 1, fd 200 gives
-		// 0.5, and fd ≥ 400 gives the floor of 0.25.
-		float fctr = Mathf.Max(0.25f, Mathf.Min(1, 100/fd));
+		// The sideways step shrinks when the road ahead is open. forwardDist ≤ 100 gives 1, 200 gives
+		// 0.5, and 400 or more gives the floor of 0.25.
+		float fctr = Mathf.Max(0.25f, Mathf.Min(1, 100/forwardDist));
 		
 		// Side checks run every second frame, so each step moves posX by twice as much.
 		if (Time.frameCount % 2 == 0)
