@@ -22,7 +22,7 @@ public class CameraControl : MonoBehaviour
 	
 	public static Vector3 crashPoint;
     
-	public static bool iswibrate;
+	public static bool isVibrate;
 	private float vibrateVal;
     
 	private MotionBlur motionBlur;
@@ -249,10 +249,10 @@ public class CameraControl : MonoBehaviour
 		else
 		{
 			if(playerCar)DestroyObject(playerCar);
-			GameObject[] _temp = GameObject.FindGameObjectsWithTag("police");
-			foreach(GameObject _obj in _temp)
+			GameObject[] _policeCars = GameObject.FindGameObjectsWithTag("police");
+			foreach(GameObject _policeCar in _policeCars)
 			{
-				DestroyObject(_obj);
+				DestroyObject(_policeCar);
 			}
 			startPoliceAlive = false;
 			policeAliveTimeCount = 0;
@@ -268,7 +268,7 @@ public class CameraControl : MonoBehaviour
 		
 		float vibrateFactor = 0;
 		
-		if(iswibrate)
+		if(isVibrate)
 		{
 			// Sine phase advances 20 rad/s; stopping at 4.5 rad gives roughly 0.7 of a wave in
 			// about 0.225 s. Amplitude scales with speed, e.g. speed 200 gives up to 0.5 units.
@@ -278,7 +278,7 @@ public class CameraControl : MonoBehaviour
 			if(vibrateVal > 4.5f)
 			{
 				vibrateVal = 0;
-				iswibrate = false;
+				isVibrate = false;
 			}
 		}
 		
@@ -294,7 +294,7 @@ public class CameraControl : MonoBehaviour
 			
 			// Signed car pitch in -180..180, used to raise and pull back camera type 1 on slopes:
 			// 20 degrees of pitch adds 2 units to both height and distance.
-			float playerDesXFor1RotY = Mathf.DeltaAngle(0,playerCar.transform.localEulerAngles.x); 
+			float playerPitch = Mathf.DeltaAngle(0,playerCar.transform.localEulerAngles.x); 
 			
 			if (GameStates.CURRENT_GAME_STATE == (int)GameOverState.GAMEPLAY)
 			{
@@ -309,12 +309,12 @@ public class CameraControl : MonoBehaviour
 					{
 						yFactor = 
 							Mathf.LerpAngle(yFactor,
-							2 + Mathf.Abs(playerDesXFor1RotY) * 0.1f
+							2 + Mathf.Abs(playerPitch) * 0.1f
 							,3 * Time.deltaTime);
 						
 						zFactor = 
 							Mathf.LerpAngle(zFactor,
-							5  + Mathf.Abs(playerDesXFor1RotY) * 0.1f
+							5  + Mathf.Abs(playerPitch) * 0.1f
 							,3 * Time.deltaTime);
 					}
 					
@@ -440,14 +440,14 @@ public class CameraControl : MonoBehaviour
 	/// </summary>
 	void UpdateVehicleAI()
 	{
-		bool _inited = false;
+		bool _isDone = false;
 		
 		int _countInThisFrame = 0;
 		
 		// An index left past a shrunk list is reset instead of read.
 		if(ObjectPooling.objList.Count > vehicleUpdateInx)
 		{
-			while(!_inited)
+			while(!_isDone)
 			{
 				if(ObjectPooling.objList[vehicleUpdateInx].activeSelf)
 				{
@@ -457,7 +457,7 @@ public class CameraControl : MonoBehaviour
 					{
 						_vc.VehicleUpdateAI();
 						_countInThisFrame++;
-						if(_countInThisFrame >= 2)_inited = true;
+						if(_countInThisFrame >= 2)_isDone = true;
 					}
 				}
 				
@@ -465,7 +465,7 @@ public class CameraControl : MonoBehaviour
 				if(ObjectPooling.objList.Count <= vehicleUpdateInx)
 				{
 					vehicleUpdateInx = 0;
-					_inited = true;
+					_isDone = true;
 				}
 			}
 		}

@@ -100,7 +100,7 @@ public class GameOverMenu : BaseMenuControl
         {
             isResultCounted = true;
             calculateEarnedCredit();
-            proccessAhcievements();
+            processAchievements();
             saveScore();
         }
 
@@ -633,7 +633,7 @@ public class GameOverMenu : BaseMenuControl
     /// The play-count achievement is incremented on every game over, but only while social is
     /// enabled. Runs played while signed out are not counted.
     /// </summary>
-    private void proccessAhcievements()
+    private void processAchievements()
     {
         if (GameData.isSocialEnabled)
         {

@@ -1078,7 +1078,7 @@ public class PlayerCarControl : MonoBehaviour
 					/**** Minor explosion effect when collide with police car ****/
 					GameObject smallExplosion = (GameObject)Instantiate (smallExplosionEffectPrefab, new Vector3 (collision.contacts[0].point.x, trans.position.y + 1, collision.contacts[0].point.z), Quaternion.Euler (trans.eulerAngles));
 					smallExplosion.transform.parent = trans;
-					CameraControl.iswibrate = true;
+					CameraControl.isVibrate = true;
 					
 					
 					/**** Sound effects of minor explosion ****/
@@ -1086,7 +1086,7 @@ public class PlayerCarControl : MonoBehaviour
 				}
 			}
 			else if (collision.transform.tag.Equals ("vehicle")) {
-				CameraControl.iswibrate = true;
+				CameraControl.isVibrate = true;
 				// Traffic hits are fatal only at 150 or more with a velocity drop over 7.5.
 				// Lighter contact just gives sparks, or a small explosion below 150.
 				if (Mathf.Abs (currentVelocityMagnitude - rigidbody.velocity.magnitude) > 7.5f && GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME && currentSpeed >= GameData.HIGH_SPEED) {
@@ -1107,7 +1107,7 @@ public class PlayerCarControl : MonoBehaviour
 					}else {
 						GameObject smallExplosion = (GameObject)Instantiate (smallExplosionEffectPrefab, new Vector3 (collision.contacts[0].point.x, (trans.position.y + 1), collision.contacts[0].point.z), Quaternion.Euler (trans.eulerAngles));
 						smallExplosion.transform.parent = trans;
-						CameraControl.iswibrate = true;
+						CameraControl.isVibrate = true;
 						
 						if(GameData.IsSound) smallCrashSound.Play ();
 					}
@@ -1147,28 +1147,28 @@ public class PlayerCarControl : MonoBehaviour
 		}
 	}
 	
-	private int ghInx = 0;
+	private int groundHitIndex = 0;
 	private void checkGroundHit() {
-		WheelHit ghwh;
+		WheelHit hit;
 		// Polls one wheel per frame in rotation, so each wheel's grounded flag is up to four
 		// frames old.
-		switch (ghInx) {
+		switch (groundHitIndex) {
 		case 0:
-			FL_ground = flWheelCollider.GetGroundHit (out ghwh);
+			FL_ground = flWheelCollider.GetGroundHit (out hit);
 			break;
 		case 1:
-			FR_ground = frWheelCollider.GetGroundHit (out ghwh);
+			FR_ground = frWheelCollider.GetGroundHit (out hit);
 			break;
 		case 2:
-			RL_ground = rlWheelCollider.GetGroundHit (out ghwh);
+			RL_ground = rlWheelCollider.GetGroundHit (out hit);
 			break;
 		case 3:
-			RR_ground = rrWheelCollider.GetGroundHit (out ghwh);
+			RR_ground = rrWheelCollider.GetGroundHit (out hit);
 			break;
 		}
 		
-		if (++ghInx > 3)
-			ghInx = 0;
+		if (++groundHitIndex > 3)
+			groundHitIndex = 0;
 		
 		// The shadow is hidden only when both front wheels are off the ground.
 		if (!FL_ground && !FR_ground) {

@@ -85,11 +85,11 @@ public class PoliceControl : MonoBehaviour {
 	
 	public static int policeCount = 0;
 	
-	private int layerMask_vehicle;
-	private int layerMask_bigVehicle;
+	private int vehicleLayer;
+	private int bigVehicleLayer;
 	
-	private int layerMask_police;
-	private int layerMask_police2;
+	private int policeLayer;
+	private int police2Layer;
 	
 	/// <summary>
 	/// The speed target is a point 15 units ahead of the player.
@@ -116,11 +116,10 @@ public class PoliceControl : MonoBehaviour {
 		layerMask_VehiclePlayerSideBarrier = layerMask_VehiclePlayer
 										   | 1<<LayerMask.NameToLayer("sideBarrier");
 										   
-		// These hold layer indices, not bit masks, as IgnoreLayerCollision expects.
-		layerMask_vehicle = LayerMask.NameToLayer("vehicle");
-		layerMask_bigVehicle = LayerMask.NameToLayer("bigVehicle");
-		layerMask_police2 = LayerMask.NameToLayer("police2");
-		layerMask_police = LayerMask.NameToLayer("police");
+		vehicleLayer = LayerMask.NameToLayer("vehicle");
+		bigVehicleLayer = LayerMask.NameToLayer("bigVehicle");
+		police2Layer = LayerMask.NameToLayer("police2");
+		policeLayer = LayerMask.NameToLayer("police");
 
 		// police2 cars start passive and idling, at a fixed top speed of 90.
 		if (gameObject.layer == LayerMask.NameToLayer("police2")){
@@ -142,7 +141,7 @@ public class PoliceControl : MonoBehaviour {
 		
         trans = transform;
 		
-		// add addionatl down force to the car
+		// add additional down force to the car
         rigidbody.centerOfMass += new Vector3(0,-0.9f,0);
 
 		initCarBodyY = carBody.localPosition.y;
@@ -258,12 +257,12 @@ public class PoliceControl : MonoBehaviour {
 												carBody.localEulerAngles.z);
     
     	// wheels rotation
-		float omega1 = ((360 / 60) * frWheelCollider.rpm) * Time.deltaTime;
-		float omega2 = ((360 / 60) * flWheelCollider.rpm) * Time.deltaTime;
-		frWheel.Rotate(omega1, 0, 0, Space.Self);
-		flWeel.Rotate(omega2, 0, 0, Space.Self);
-		rrWheel.Rotate(omega1, 0, 0, Space.Self);
-		rlWheel.Rotate(omega2, 0, 0, Space.Self);
+		float rotSpeedR = ((360 / 60) * frWheelCollider.rpm) * Time.deltaTime;
+		float rotSpeedL = ((360 / 60) * flWheelCollider.rpm) * Time.deltaTime;
+		frWheel.Rotate(rotSpeedR, 0, 0, Space.Self);
+		flWeel.Rotate(rotSpeedL, 0, 0, Space.Self);
+		rrWheel.Rotate(rotSpeedR, 0, 0, Space.Self);
+		rlWheel.Rotate(rotSpeedL, 0, 0, Space.Self);
 		
 		frWheel.localEulerAngles = new Vector3 (frWheel.localEulerAngles.x,
 												(steeringAngle*5) - frWheel.localEulerAngles.z,
@@ -376,7 +375,7 @@ public class PoliceControl : MonoBehaviour {
 		
 			// Water gravity is at least 4. It is raised on one front side and lowered on the other
 			// in proportion to steering, and the rear values are halved.
-			float val = Mathf.Max(4, 10 * (1-speedFactor));
+			float gravityModifier = Mathf.Max(4, 10 * (1-speedFactor));
 			float plusFL = 0;
 			float plusFR = 0;
 
@@ -388,11 +387,11 @@ public class PoliceControl : MonoBehaviour {
 				plusFL = -2 * steeringAngleFactor;
 			}
 
-			FL_water.gravityModifier = val + plusFL + offset;
-			FR_water.gravityModifier = val + plusFR + offset;
+			FL_water.gravityModifier = gravityModifier + plusFL + offset;
+			FR_water.gravityModifier = gravityModifier + plusFR + offset;
 
-			RL_water.gravityModifier = (val + plusFL + offset) * 0.5f;
-			RR_water.gravityModifier = (val + plusFR + offset) * 0.5f;
+			RL_water.gravityModifier = (gravityModifier + plusFL + offset) * 0.5f;
+			RR_water.gravityModifier = (gravityModifier + plusFR + offset) * 0.5f;
 			
 			if (!FL_ground){
 				FL_water.enableEmission = false;
@@ -609,7 +608,7 @@ public class PoliceControl : MonoBehaviour {
 	
 	float posX;
 	float currentPosX;
-	float posVal;
+	float roadCenterX;
 	
 	bool isControlledFollowPlayer;
 	bool isFollowPlayerByBack;
@@ -626,14 +625,14 @@ public class PoliceControl : MonoBehaviour {
 		// ahead of the camera turns collisions back on. The Get check avoids setting the same
 		// state again every frame.
 		if (trans.position.z <= CameraControl.currentZPos){
-			if (!Physics.GetIgnoreLayerCollision(layerMask_police, layerMask_vehicle)){
-				Physics.IgnoreLayerCollision(layerMask_police, layerMask_vehicle, true);
-				Physics.IgnoreLayerCollision(layerMask_police, layerMask_bigVehicle, true);
+			if (!Physics.GetIgnoreLayerCollision(policeLayer, vehicleLayer)){
+				Physics.IgnoreLayerCollision(policeLayer, vehicleLayer, true);
+				Physics.IgnoreLayerCollision(policeLayer, bigVehicleLayer, true);
 			}
 		} else {
-			if (Physics.GetIgnoreLayerCollision(layerMask_police, layerMask_vehicle)){
-				Physics.IgnoreLayerCollision(layerMask_police, layerMask_vehicle, false);
-				Physics.IgnoreLayerCollision(layerMask_police, layerMask_bigVehicle, false);
+			if (Physics.GetIgnoreLayerCollision(policeLayer, vehicleLayer)){
+				Physics.IgnoreLayerCollision(policeLayer, vehicleLayer, false);
+				Physics.IgnoreLayerCollision(policeLayer, bigVehicleLayer, false);
 			}
 		}
 		
@@ -768,10 +767,10 @@ public class PoliceControl : MonoBehaviour {
 				// The road centre is the midpoint between the nearest hits to the right and to the
 				// left. posX stays in -3..3 and is scaled by 2.7 car widths, so with halfSizeX 1
 				// the target can sit up to 8.1 units off centre.
-				posVal = (rightHitPos.x + leftHitPos.x) / 2f;
+				roadCenterX = (rightHitPos.x + leftHitPos.x) / 2f;
                	
               	Vector3 t = trans.InverseTransformPoint(
-              		new Vector3(posVal +
+              		new Vector3(roadCenterX +
               								currentPosX * (halfSizeX * 2.7f),
 										trans.position.y,
 										hit.point.z)
@@ -883,11 +882,11 @@ public class PoliceControl : MonoBehaviour {
 		
 		// The sideways step shrinks when the road ahead is open. forwardDist ≤ 100 gives 1, 200 gives
 		// 0.5, and 400 or more gives the floor of 0.25.
-		float fctr = Mathf.Max(0.25f, Mathf.Min(1, 100/forwardDist));
+		float factor = Mathf.Max(0.25f, Mathf.Min(1, 100/forwardDist));
 		
 		// Side checks run every second frame, so each step moves posX by twice as much.
 		if (Time.frameCount % 2 == 0)
-			posX += checkForSides() * (20 * fctr) * Time.deltaTime * dif;
+			posX += checkForSides() * (20 * factor) * Time.deltaTime * dif;
 		
 		// posX is kept in -3..3 so the target never leaves the road width used by followTheRoad.
 		if (Mathf.Abs(posX) > 3){
@@ -944,12 +943,12 @@ public class PoliceControl : MonoBehaviour {
 		trans.Rotate(0, steeringAngle, 0);
 	}
 	
-	int ghInx = 0;
+	int groundHitIndex = 0;
 	
 	void checkGroundHit(){
 		
 		// One wheel is sampled per frame in turn, so each ground flag is up to four frames old.
-		switch (ghInx){
+		switch (groundHitIndex){
 			case 0:
 				WheelHit hit;
 				FL_ground = flWheelCollider.GetGroundHit(out hit);
@@ -965,8 +964,8 @@ public class PoliceControl : MonoBehaviour {
 				break;
 		}
 		
-		if (++ghInx > 3) {
-			ghInx = 0;
+		if (++groundHitIndex > 3) {
+			groundHitIndex = 0;
 		}
 		
 		if (!FL_ground && !FR_ground){
@@ -1011,8 +1010,8 @@ public class PoliceControl : MonoBehaviour {
 							}
 						}
 					} else {
-						GameObject obj = (GameObject)Instantiate(smallExplosionEffectPrefab, new Vector3(collision.contacts[0].point.x, trans.position.y+1, collision.contacts[0].point.z), Quaternion.Euler(trans.eulerAngles));
-						obj.transform.parent = trans;
+						GameObject smallExplosion = (GameObject)Instantiate(smallExplosionEffectPrefab, new Vector3(collision.contacts[0].point.x, trans.position.y+1, collision.contacts[0].point.z), Quaternion.Euler(trans.eulerAngles));
+						smallExplosion.transform.parent = trans;
 						
 						if (GameData.IsSound){
 							smallCrashSound.Play();

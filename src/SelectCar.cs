@@ -43,8 +43,8 @@ public class SelectCar : BaseMenuControl
     bool isMouseDown = false;
 
     Vector2 currentMousePosition = Vector2.zero;
-    Vector2 deltaPositon = Vector2.zero;
-    Vector2 lastMousePositon = Vector2.zero;
+    Vector2 deltaPosition = Vector2.zero;
+    Vector2 lastMousePosition = Vector2.zero;
 
     public override void StartMenu()
     {
@@ -151,8 +151,8 @@ public class SelectCar : BaseMenuControl
     
             if ( touch.phase == TouchPhase.Moved)
             {
-                deltaPositon = touch.deltaPosition;
-                velocityX = deltaPositon.x;
+                deltaPosition = touch.deltaPosition;
+                velocityX = deltaPosition.x;
             }
         }
 
@@ -163,7 +163,7 @@ public class SelectCar : BaseMenuControl
 
             // Resetting the last position on press makes the first held frame's delta zero instead
             // of a jump from the previous drag.
-            lastMousePositon = currentMousePosition;
+            lastMousePosition = currentMousePosition;
         }
 
         if (Input.GetMouseButtonUp(0))
@@ -175,9 +175,9 @@ public class SelectCar : BaseMenuControl
         {
             currentMousePosition = Input.mousePosition;
 
-            deltaPositon = currentMousePosition - lastMousePositon;
-            lastMousePositon = currentMousePosition;
-            velocityX = deltaPositon.x;
+            deltaPosition = currentMousePosition - lastMousePosition;
+            lastMousePosition = currentMousePosition;
+            velocityX = deltaPosition.x;
         }
     }
 
@@ -191,7 +191,7 @@ public class SelectCar : BaseMenuControl
         if (isShowDialogWindow)
         {
             // An empty GUIStyle removes the default window frame so only windowBg shows.
-            dialogWindowRect = GUI.Window(0, dialogWindowRect, doDialogkWindow, string.Empty, new GUIStyle());
+            dialogWindowRect = GUI.Window(0, dialogWindowRect, doDialogWindow, string.Empty, new GUIStyle());
         }
         else if (isShowBuyDialogWindow)
         {
@@ -336,7 +336,7 @@ public class SelectCar : BaseMenuControl
     /// <summary>
     /// Message dialog using dialogTitle and dialogText; Continue only hides it.
     /// </summary>
-    void doDialogkWindow(int windowID)
+    void doDialogWindow(int windowID)
     {
         GUI.DrawTexture(new Rect(Gh.getX(0), Gh.getY(0), Gh.getX(410), Gh.getY(300)), windowBg); 
 

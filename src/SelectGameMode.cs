@@ -97,26 +97,26 @@ public class SelectGameMode : BaseMenuControl
         {
             if (touch.phase == TouchPhase.Began)
             {
-                Ray ray2 = Camera.main.ScreenPointToRay(touch.position);
-                RaycastHit raycastHit2;
-                if (Physics.Raycast(ray2, out raycastHit2))
+                Ray ray = Camera.main.ScreenPointToRay(touch.position);
+                RaycastHit raycastHit;
+                if (Physics.Raycast(ray, out raycastHit))
                 {
-                    if (raycastHit2.transform.name.Equals("oneway"))
+                    if (raycastHit.transform.name.Equals("oneway"))
                     {
                         this.selectedGameMode = GameMode.ONE_WAY;
                         this.gameModeSelected = true;
                     }
-                    else if (raycastHit2.transform.name.Equals("twoway"))
+                    else if (raycastHit.transform.name.Equals("twoway"))
                     {
                         this.selectedGameMode = GameMode.TWO_WAY;
                         this.gameModeSelected = true;
                     }
-                    else if (raycastHit2.transform.name.Equals("wrongway"))
+                    else if (raycastHit.transform.name.Equals("wrongway"))
                     {
                         this.selectedGameMode = GameMode.WRONG_WAY;
                         this.gameModeSelected = true;
                     }
-                    else if (raycastHit2.transform.name.Equals("onewayPolice"))
+                    else if (raycastHit.transform.name.Equals("onewayPolice"))
                     {
                         this.selectedGameMode = GameMode.POLICE;
                         this.gameModeSelected = true;

@@ -77,21 +77,21 @@ public class SelectPlace : BaseMenuControl
             if (touch.phase == TouchPhase.Began)
             {
                 this.isPlaceClicked = false;
-                Ray ray2 = Camera.main.ScreenPointToRay(touch.position);
-                RaycastHit raycastHit2;
-                if (Physics.Raycast(ray2, out raycastHit2))
+                Ray ray = Camera.main.ScreenPointToRay(touch.position);
+                RaycastHit raycastHit;
+                if (Physics.Raycast(ray, out raycastHit))
                 {
-                    if (raycastHit2.transform.name.Equals("place1"))
+                    if (raycastHit.transform.name.Equals("place1"))
                     {
                         this.selectedPlace = 0;
                         GameData.trackEvent("gamelocation", "select", "place1", 1L);
                     }
-                    else if (raycastHit2.transform.name.Equals("place2"))
+                    else if (raycastHit.transform.name.Equals("place2"))
                     {
                         this.selectedPlace = 1;
                         GameData.trackEvent("gamelocation", "select", "place2", 1L);
                     }
-                    else if (raycastHit2.transform.name.Equals("place3"))
+                    else if (raycastHit.transform.name.Equals("place3"))
                     {
                         this.selectedPlace = 2;
                         GameData.trackEvent("gamelocation", "select", "place3", 1L);

@@ -48,19 +48,19 @@ public class UpgradeCar : BaseMenuControl
         this.label.alignment = TextAnchor.MiddleRight;
         GUI.Label(new Rect(Gh.getX(745f), Gh.getY(20f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), GameData.GetCredit().ToString(), this.label);
         GUI.DrawTexture(new Rect(Gh.getX(755f), Gh.getY(10f + this.animYOffset), Gh.getX(26f), Gh.getY(26f)), this.creditTexture);
-        float num = this.playerCarDef.speed + this.playerCarDef.acceUpgrade;
-        float num2 = this.playerCarDef.brake + this.playerCarDef.wheelbrakeUpgrade;
-        float num3 = this.playerCarDef.maneuver + this.playerCarDef.maneuverUpgrade;
+        float speed = this.playerCarDef.speed + this.playerCarDef.acceUpgrade;
+        float brake = this.playerCarDef.brake + this.playerCarDef.wheelbrakeUpgrade;
+        float maneuver = this.playerCarDef.maneuver + this.playerCarDef.maneuverUpgrade;
         // The passive bar shows the value if fully upgraded, base plus 0.075, behind the current
         // value.
-        float num4 = this.playerCarDef.speed + 0.075f;
-        float num5 = this.playerCarDef.brake + 0.075f;
-        float num6 = this.playerCarDef.maneuver + 0.075f;
+        float fullSpeed = this.playerCarDef.speed + 0.075f;
+        float fullBrake = this.playerCarDef.brake + 0.075f;
+        float fullManeuver = this.playerCarDef.maneuver + 0.075f;
         this.label.fontSize = (int)Gh.getX(25f);
         this.label.alignment = TextAnchor.MiddleRight;
         GUI.Label(new Rect(Gh.getX(90f), Gh.getY(160f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "Speed", this.label);
-        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f * num4), Gh.getY(30f)), this.procBarPassive);
-        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f * num), Gh.getY(30f)), this.procBarActive);
+        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f * fullSpeed), Gh.getY(30f)), this.procBarPassive);
+        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f * speed), Gh.getY(30f)), this.procBarActive);
         GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f), Gh.getY(30f)), this.procBarBg);
         // The click is tested before the credit check, so with too little credit the press is
         // silently ignored.
@@ -74,8 +74,8 @@ public class UpgradeCar : BaseMenuControl
             this.playerCarDef.save();
         }
         GUI.Label(new Rect(Gh.getX(90f), Gh.getY(210f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "Break", this.label);
-        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f * num5), Gh.getY(30f)), this.procBarPassive);
-        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f * num2), Gh.getY(30f)), this.procBarActive);
+        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f * fullBrake), Gh.getY(30f)), this.procBarPassive);
+        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f * brake), Gh.getY(30f)), this.procBarActive);
         GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f), Gh.getY(30f)), this.procBarBg);
         if (this.playerCarDef.wheelbrakeUpgrade < 0.075f && GUI.Button(new Rect(Gh.getX(355f), Gh.getY(200f + this.animYOffset), Gh.getX(100f), Gh.getY(30f)), this.priceBrake.ToString(), this.upgradeBtn) && this.priceBrake <= GameData.GetCredit())
         {
@@ -85,8 +85,8 @@ public class UpgradeCar : BaseMenuControl
             this.playerCarDef.save();
         }
         GUI.Label(new Rect(Gh.getX(90f), Gh.getY(260f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "Maneuver", this.label);
-        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f * num6), Gh.getY(30f)), this.procBarPassive);
-        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f * num3), Gh.getY(30f)), this.procBarActive);
+        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f * fullManeuver), Gh.getY(30f)), this.procBarPassive);
+        GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f * maneuver), Gh.getY(30f)), this.procBarActive);
         GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f), Gh.getY(30f)), this.procBarBg);
         if (this.playerCarDef.maneuverUpgrade < 0.075f && GUI.Button(new Rect(Gh.getX(355f), Gh.getY(250f + this.animYOffset), Gh.getX(100f), Gh.getY(30f)), this.priceManeuver.ToString(), this.upgradeBtn) && this.priceManeuver <= GameData.GetCredit())
         {

@@ -13,7 +13,7 @@ public class VehicleGenerator : MonoBehaviour {
 	private float lastZ = 0;
 	private float lastZ_W = 0;
 	
-	private float yRot;
+	private float sideOffset;
 	
 	
 	private float duration = 100;
@@ -326,15 +326,15 @@ public class VehicleGenerator : MonoBehaviour {
 		if (GameData.CurrentGameMode == GameMode.POLICE) {
 			if (!isPoliceGenerated && PoliceControl.policeCount < 2 && (int)(InGameStatics.distance) % 2 == 0 && InGameStatics.distance > 5f) {
 				isPoliceGenerated = true;
-				Instantiate(policePrefab, new Vector3(transform.position.x + (yRot * 1.1f) + xPos, transform.position.y - 9.95f,
+				Instantiate(policePrefab, new Vector3(transform.position.x + (sideOffset * 1.1f) + xPos, transform.position.y - 9.95f,
 				transform.position.z), Quaternion.Euler(0, transform.localEulerAngles.y + turnBack, 0));
 			} else {
-				GameObject vehicle = ObjectPooling.Spawn(vehiclePrefabs[index], new Vector3(transform.position.x + (yRot * 1.1f) + xPos, transform.position.y - 9.95f,
+				GameObject vehicle = ObjectPooling.Spawn(vehiclePrefabs[index], new Vector3(transform.position.x + (sideOffset * 1.1f) + xPos, transform.position.y - 9.95f,
 				transform.position.z), Quaternion.Euler(0, transform.localEulerAngles.y + turnBack, 0));
 				vehicle.GetComponent<VehicleControl>().setPosition(xPos);
 			}
 		} else {
-			GameObject vehicle = ObjectPooling.Spawn(vehiclePrefabs[index], new Vector3(transform.position.x + (yRot * 1.1f) + xPos, transform.position.y - 9.95f,
+			GameObject vehicle = ObjectPooling.Spawn(vehiclePrefabs[index], new Vector3(transform.position.x + (sideOffset * 1.1f) + xPos, transform.position.y - 9.95f,
 			transform.position.z), Quaternion.Euler(0, transform.localEulerAngles.y + turnBack, 0));
 			vehicle.GetComponent<VehicleControl>().setPosition(xPos);
 		}
@@ -349,7 +349,7 @@ public class VehicleGenerator : MonoBehaviour {
 				initXDistance = hit.distance;
 				return;
 			}
-			yRot = hit.distance - initXDistance;
+			sideOffset = hit.distance - initXDistance;
 
 			
 			float angle = Vector3.Angle (hit.normal, transform.TransformDirection(Vector3.forward)) - 90f;
