@@ -6,8 +6,9 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The race (jobs 10 to 14, and the race's part of 2 and 18), reached through the garage as a user
-/// does. The random generator is seeded, so the same commands drive the same race.
+/// The race, pause and results, and the race's part of settings and the back key, reached
+/// through the garage as a user does. The random generator is seeded, so the same commands drive
+/// the same race.
 /// </summary>
 public class RaceTests
 {
@@ -115,7 +116,7 @@ public class RaceTests
         return a + b + c;
     }
 
-    // ---- job 10: the race
+    // ---- the race
 
     [Fact]
     public void OneWayRaceShowsTheHudDrivesAndKeepsTrafficComing()
@@ -198,7 +199,7 @@ public class RaceTests
         Assert.True(Number(s[2], "oppositeEarnedText") > 0);
     }
 
-    // ---- job 11: police
+    // ---- police
 
     [Fact]
     public void PoliceChasesAndRammingItEliminatesIt()
@@ -235,7 +236,7 @@ public class RaceTests
         Assert.Equal("0", Text(s.Last(), "oppositeText"));
     }
 
-    // ---- job 12: a crash ends the race
+    // ---- a crash ends the race
 
     [Fact]
     public void CrashAtSpeedEndsTheRaceInSlowMotionThenShowsTheResults()
@@ -265,7 +266,7 @@ public class RaceTests
         Assert.Equal("BEST SCORE", Text(s.Last(), "highScoreText"));
     }
 
-    // ---- job 13: pause
+    // ---- pause
 
     [Fact]
     public void PauseResumeCountsDownWhileFrozenAndLeadsBackToTheGarage()
@@ -302,7 +303,7 @@ public class RaceTests
         Assert.Contains("gui Label \"SELECT CAR\"", s.Last());
     }
 
-    // ---- job 14: the results
+    // ---- the results
 
     [Fact]
     public void ResultsLeadToSettingsRestartAndTheGarage()
@@ -334,7 +335,7 @@ public class RaceTests
         Assert.Contains("gui Label \"" + credit + "\"", s.Last());
     }
 
-    // ---- job 18: Android's back key
+    // ---- Android's back key
 
     [Fact]
     public void AndroidBackKeyPausesResumesAndLeavesTheResults()
